@@ -79,6 +79,15 @@ namespace PSP
         public String warn_force = "Force-mode Enabled!";
         public String warn_force_off = "(Force Off!)";
         public String warn_force_on = "(Force On!)";
+        public bool interNetConnection, checkFldr, isRunning, audio_converted, audio_extracted, audio_load, videoError, previewActive, playVideoFile, GoPreviewVideo, isSize, isMPEG, use_avisynth, avisynth_state, isMuxed, AC3Exist, isSubtitleExtracted, isDemuxing, screenshotMade, noAudio, loadMPEG, download_batch, download_batch_done, download_error, job_selected, selected_from_queue, newJobSelected, StopAfterCurrentConversion, preview_status, closeMe, waitStart, serverActive;
+        public int timesUsed, selectedServer, SelectedAudioLanguage, SelectedSubtitlesLanguage, duration, full_duration, total_duration, video_width, video_height, multiple_select, audio_error, error_attempt, prev_frame, next_in_line, tries, download_nr, DownloadPresetIndex, PSPVCStatus, maq_nr, valueX, valueY;
+        public decimal video_fps;
+        public double trimTimePos, previewDuration, change_pos;
+        public string ffmpeg_cmd = "", source = "", videoDelay = "0", picname = "", audioFilename = "";
+        public string[] download_task = new string[0];
+        public MatchCollection audio_maps;
+        public Video video;
+        public PerformanceCounter cpuCounter;
         #endregion
 
         #region construct
