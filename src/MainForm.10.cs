@@ -247,7 +247,8 @@ namespace PSP
 
 		void PriorityBoxSelectedIndexChanged(object sender, EventArgs e)
 		{
-			toolStripPriority.SelectedIndex = priorityBox.SelectedIndex;
+			if (priorityBox.SelectedIndex < toolStripPriority.Items.Count)
+				toolStripPriority.SelectedIndex = priorityBox.SelectedIndex;
 			SetPriority();
 		}
 
