@@ -104,7 +104,7 @@ namespace PSP
 		{
 			string avs;
 			if (isMPEG)
-				avs = "Import(\"" + destination + "\\tools\\temp\\mpeg.avs\")\r\n";
+				avs = "LoadPlugin(\"" + destination + "\\tools\\DGIndex\\DGDecode.dll\")\r\nMPEG2Source(\"" + Regex.Replace(textBox1.Text.ToLower(), "\\..{2,4}$", "") + ".d2v\")\r\n";
 			else
 				avs = "DirectShowSource(\"" + textBox1.Text + "\", audio=false)\r\n";
 

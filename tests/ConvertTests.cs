@@ -1,0 +1,141 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PSP;
+using Xunit;
+
+public class ConvertTests
+{
+	readonly string folder;
+	readonly string clip;
+
+	public ConvertTests()
+	{
+		Host.Reset();
+		folder = Host.Folder("convert");
+		clip = Host.Clip(Path.Combine(folder, "clip.mp4"), 3, "640x360");
+	}
+
+	static bool Ready(MainForm form)
+	{
+		return Host.Do(() => !form.isRunning && form.Get<Button>("button3").Enabled && !form.Get<Button>("button2").Visible);
+	}
+
+	// Analyses the clip, converts it with the form's Convert button and waits for the end
+	MainForm Convert(string title, System.Action<MainForm> settings = null)
+	{
+		MainForm form = Host.Start("-i", clip, "-t", title, "-o", folder);
+		if (settings != null)
+			Host.Do(() => settings(form));
+		form.Call("Button3Click");
+		Assert.True(Host.WaitFor(() => Host.Log().Contains("Conversion started"), 30), Host.Log());
+		Assert.True(Host.WaitFor(() => Ready(form), 240), Host.Log());
+		return form;
+	}
+
+	[Fact]
+	public void AnalysesTheSource()
+	{
+		MainForm form = Host.Start("-i", clip);
+		try
+		{
+			Assert.Contains("640x360", form.Get<Label>("videoInfo").Text);
+			Assert.Contains("25 fps", form.Get<Label>("videoInfo").Text);
+			Assert.Contains("44100 Hz", form.Get<ComboBox>("trackBox").Text);
+			Assert.Equal("clip", form.Get<TextBox>("titleBox").Text);
+			Assert.Equal("480", form.Get<TextBox>("customResX").Text);
+			Assert.Equal("272", form.Get<TextBox>("customResY").Text);
+			Assert.Equal(75, form.Get<TrackBar>("trimBar").Maximum);
+		}
+		finally
+		{
+			form.Quit();
+		}
+	}
+
+	[Fact]
+	public void ConvertsWithTheFormToPspMp4AndThumbnail()
+	{
+		Convert("form").Quit();
+		string probe = Host.Probe(Path.Combine(folder, "form.mp4"));
+		Assert.Contains("codec_name=h264|codec_type=video|width=480|height=272", probe);
+		Assert.Contains("codec_name=aac|codec_type=audio", probe);
+		Assert.True(File.Exists(Path.Combine(folder, "form.jpg")));
+		Assert.Contains("File muxed successfully!", Host.Log());
+	}
+
+	[Fact]
+	public void ConvertsFromTheCommandLineAndCloses()
+	{
+		string arguments = "\"" + Path.Combine(Host.Bin, "PSPVC.exe") + "\" -i \"" + clip + "\" -t cli -o \"" + folder + "\" -start 1 -close 1";
+		using (Process program = Process.Start(new ProcessStartInfo("mono", arguments) { UseShellExecute = false }))
+		{
+			bool closed = program.WaitForExit(240000);
+			if (!closed)
+				program.Kill();
+			Assert.True(closed, Host.Log());
+		}
+		Assert.Contains("width=480|height=272", Host.Probe(Path.Combine(folder, "cli.mp4")));
+		Assert.True(File.Exists(Path.Combine(folder, "cli.jpg")));
+	}
+
+	[Fact]
+	public void ConvertsTwoPassMpeg4AtAChosenSize()
+	{
+		Convert("mpeg4", form =>
+		{
+			form.Get<ComboBox>("resolutionBox").SelectedIndex = 2;
+			form.Get<CheckBox>("codecBox").Checked = false;
+			form.Get<RadioButton>("pass2").Checked = true;
+		}).Quit();
+		Assert.Contains("codec_name=mpeg4|codec_type=video|width=368|height=208", Host.Probe(Path.Combine(folder, "mpeg4.mp4")));
+	}
+
+	[Fact]
+	public void ConvertsAudioOnlyIntoMusic()
+	{
+		Convert("song", form => form.Get<CheckBox>("audioOnly").Checked = true).Quit();
+		string song = Path.Combine(Host.Bin, "music", "song.mp4");
+		string probe = Host.Probe(song);
+		File.Delete(song);
+		Assert.Contains("codec_type=audio", probe);
+		Assert.DoesNotContain("codec_type=video", probe);
+	}
+
+	[Fact]
+	public void ConvertsAVobThroughItsIndex()
+	{
+		string vob = Path.Combine(folder, "dvd.vob");
+		Host.Run("ffmpeg", "-loglevel error -y -i \"" + clip + "\" -c:v mpeg2video -c:a mp2 -f vob \"" + vob + "\"");
+		MainForm form = Host.Start("-i", vob, "-t", "dvd", "-o", folder);
+		Assert.True(File.Exists(Path.Combine(folder, "dvd.d2v")));
+		form.Call("Button3Click");
+		Assert.True(Host.WaitFor(() => Host.Log().Contains("Conversion started"), 30), Host.Log());
+		Assert.True(Host.WaitFor(() => Ready(form), 240), Host.Log());
+		form.Quit();
+		Assert.Contains("width=480|height=272", Host.Probe(Path.Combine(folder, "dvd.mp4")));
+	}
+
+	[Fact]
+	public void RepairsTheAudioFirst()
+	{
+		Convert("repaired", form => form.Get<CheckBox>("arepairBox").Checked = true).Quit();
+		Assert.Contains("Audio-repair done!", Host.Log());
+		Assert.Contains("codec_name=aac|codec_type=audio", Host.Probe(Path.Combine(folder, "repaired.mp4")));
+	}
+
+	[Fact]
+	public void StopEndsARunningConversion()
+	{
+		string longClip = Host.Clip(Path.Combine(folder, "source.mp4"), 120, "640x360");
+		MainForm form = Host.Start("-i", longClip, "-t", "long", "-o", folder);
+		form.Call("Button3Click");
+		Assert.True(Host.WaitFor(() => Process.GetProcessesByName("ffmpeg").Length > 0, 30));
+		form.Call("Button2Click");
+		Assert.True(Host.WaitFor(() => Ready(form) && Process.GetProcessesByName("ffmpeg").Length == 0, 30), Host.Log());
+		form.Quit();
+		Assert.Contains("Conversion stopped by user!", Host.Log());
+		Assert.False(File.Exists(Path.Combine(folder, "long.mp4")));
+	}
+}
