@@ -35,9 +35,10 @@ public class ConvertTests
 	}
 
 	[Fact]
-	public void AnalysesTheSource()
+	public void AnalysesADroppedSource()
 	{
-		MainForm form = Host.Start("-i", clip);
+		MainForm form = Host.Start();
+		form.Call("textBox1_DragDrop", null, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { clip }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
 		try
 		{
 			Assert.Contains("640x360", form.Get<Label>("videoInfo").Text);
@@ -90,6 +91,52 @@ public class ConvertTests
 			form.Get<RadioButton>("pass2").Checked = true;
 		}).Quit();
 		Assert.Contains("codec_name=mpeg4|codec_type=video|width=368|height=208", Host.Probe(Path.Combine(folder, "mpeg4.mp4")));
+	}
+
+	[Fact]
+	public void EncoderSettingsReachTheEncoder()
+	{
+		Convert("ps3", form =>
+		{
+			form.Get<ComboBox>("deviceBox").SelectedIndex = 1;
+			form.Get<TrackBar>("crfBar").Value = 30;
+			form.Get<ComboBox>("framerateBox").SelectedIndex = 2;
+			form.Get<ComboBox>("aspectBox").SelectedIndex = 1;
+		}).Quit();
+		string probe = Host.Run("ffprobe", "-v error -select_streams v -show_entries stream=width,height,r_frame_rate,display_aspect_ratio -of compact \"" + Path.Combine(folder, "ps3.mp4") + "\"");
+		Assert.Contains("width=640|height=360|display_aspect_ratio=4:3|r_frame_rate=2997/125", probe);
+		Assert.Contains("crf=30.0", File.ReadAllText(Path.Combine(folder, "ps3.mp4")));
+	}
+
+	// megatest's rate control, device and frame-rate rules, read from the command line it builds
+	[Fact]
+	public void MegatestBuildsTheRateControlTheFormAsksFor()
+	{
+		MainForm form = Host.Start("-i", clip);
+		try
+		{
+			string Command(System.Action<MainForm> settings)
+			{
+				Host.Do(() => settings(form));
+				form.Call("megatest", false, 1);
+				return form.Get<string>("ffmpeg_cmd");
+			}
+			Assert.Contains(" -b 768k ", Command(f => { }));
+			Assert.Contains(" -level 30 ", Command(f => { }));
+			Assert.Contains(" -bt 0.01k ", Command(f => f.Get<TextBox>("filesizeBox").Text = "5"));
+			Assert.Contains(" -crf 20 ", Command(f => f.Get<TrackBar>("crfBar").Value = 20));
+			Assert.Contains(" -qmin 4 -qmax 9 ", Command(f => { f.Get<TrackBar>("crfBar").Value = 0; f.Get<ComboBox>("quantizerMinBox").SelectedIndex = 4; f.Get<ComboBox>("quantizerMaxBox").SelectedIndex = 9; }));
+			Assert.Contains(" -level 41 ", Command(f => f.Get<ComboBox>("deviceBox").SelectedIndex = 1));
+			Assert.Contains(" -qscale 4 ", Command(f => f.Get<CheckBox>("codecBox").Checked = false));
+			Assert.Contains(" -bf 0 ", Command(f => f.Get<ComboBox>("deviceBox").SelectedIndex = 2));
+			Assert.Contains(" -r 29.970 ", Command(f => f.Get<ComboBox>("framerateBox").SelectedIndex = 5));
+			Assert.Contains("-aspect 16:9", Command(f => f.Get<ComboBox>("aspectBox").SelectedIndex = 2));
+			Assert.Contains(" -sameq ", Command(f => f.Get<ComboBox>("bitrateBox").SelectedIndex = 0));
+		}
+		finally
+		{
+			form.Quit();
+		}
 	}
 
 	[Fact]
