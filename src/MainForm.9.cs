@@ -653,6 +653,7 @@ namespace PSP
     video.Pause();
     video.CurrentPosition = trimBar.Value/Convert.ToDouble(video_fps);
     videoError = false;
+    trimActive(true);
    }
    catch {
     trimTimer.Stop();
