@@ -158,4 +158,24 @@ static class Host
 	{
 		return Run("ffprobe", "-v error -show_entries stream=codec_type,codec_name,width,height:format=duration -of compact \"" + path + "\"");
 	}
+
+	// Answers the next file dialog the program opens (Mono's FileDialog shows a form of its own) with these files
+	public static void ChooseFiles(params string[] paths)
+	{
+		Func<object, string, object> field = (target, name) => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+		Do(() =>
+		{
+			var watcher = new System.Windows.Forms.Timer { Interval = 100 };
+			watcher.Tick += (s, e) =>
+			{
+				FileDialog dialog = Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "DialogForm").Select(f => Field(f, "owner") as FileDialog).FirstOrDefault(d => d != null);
+				if (dialog == null)
+					return;
+				watcher.Dispose();
+				((ComboBox)field(dialog, "fileNameComboBox")).Text = paths.Length == 1 ? paths[0] : "\"" + string.Join("\" \"", paths) + "\"";
+				((Button)field(dialog, "openSaveButton")).PerformClick();
+			};
+			watcher.Start();
+		});
+	}
 }
