@@ -117,22 +117,128 @@ namespace PSP
 			}
 			string resizer = resizeBox.Text + "Resize(";
 
-			string encode = avs;
-			if (trimInfo[0] > -1 && trimInfo[1] > -1)
-				encode += "Trim(" + trimInfo[0] + "," + trimInfo[1] + ")\r\n";
+			string filters = "";
+			if (deinterlaceBox.Checked)
+				filters += "Yadif()\r\n";
+			if (enableCropBox.Checked && cropAutoButton.Checked)
+				filters += AVSAutoCrop();
+			else if (enableCropBox.Checked)
+				filters += "Crop(" + cropLeft.Value + "," + cropUp.Value + ",-" + cropRight.Value + ",-" + cropDown.Value + ")\r\n";
+			if (matrixBox.Checked)
+				filters += "ColorMatrix(mode=\"Rec.709->Rec.601\")\r\n";
+			if (deblockBar.Value > 0)
+				filters += "Deblock(quant=" + deblockBar.Value + ")\r\n";
+			if (noiseBar.Value > 0)
+				filters += "hqdn3d(" + noiseBar.Value + ")\r\n";
+			if (tweakBox.Checked)
+				filters += "Tweak(hue=" + hueBar.Value + ", sat=" + AVSNumber(saturationBar.Value / 10m) + ", bright=" + brightBar.Value + ", cont=" + AVSNumber(contrastBar.Value / 10m) + ")\r\n";
+			if (sharpBar.Value < 0)
+				filters += "Blur(" + AVSNumber(-sharpBar.Value / 10m) + ")\r\n";
+			else if (sharpBar.Value > 0)
+				filters += "Sharpen(" + AVSNumber(Math.Min(sharpBar.Value / 100m, 1.58m)) + ")\r\n";
+			if (contourBar.Value > 0)
+				filters += "aWarpSharp(depth=" + AVSNumber(contourBar.Value / 10m) + ")\r\n";
+			if (rotateBox.SelectedIndex > 0)
+				filters += new string[] { "", "TurnLeft()", "TurnRight()", "Turn180()" }[rotateBox.SelectedIndex] + "\r\n";
+			if (flipBox.Checked)
+				filters += "FlipVertical()\r\n";
+			if (reverseBox.Checked)
+				filters += "Reverse()\r\n";
 			if (padBox.Checked)
 			{
-				encode += resizer + (int.Parse(resX) - padLeft.Value - padRight.Value) + "," + (int.Parse(resY) - padUp.Value - padDown.Value) + ")\r\n";
-				encode += "AddBorders(" + padLeft.Value + "," + padUp.Value + "," + padRight.Value + "," + padDown.Value + "," + padHexBox.Text.Replace("#", "$") + ")\r\n";
+				filters += resizer + (int.Parse(resX) - padLeft.Value - padRight.Value) + "," + (int.Parse(resY) - padUp.Value - padDown.Value) + ")\r\n";
+				filters += "AddBorders(" + padLeft.Value + "," + padUp.Value + "," + padRight.Value + "," + padDown.Value + "," + padHexBox.Text.Replace("#", "$") + ")\r\n";
 			}
 			else
-				encode += resizer + resX + "," + resY + ")\r\n";
+				filters += resizer + resX + "," + resY + ")\r\n";
+			if (subcheckBox.Checked)
+				filters += AVSSubtitles();
+			string fades = AVSFade("", "FadeIn0", fadeIn.Value) + AVSFade("", "FadeOut0", fadeOut.Value);
+
+			string encode = avs;
+			bool trim = trimInfo[0] > -1 && trimInfo[1] > -1;
+			if (trim)
+				encode += "Trim(" + trimInfo[0] + "," + trimInfo[1] + ")\r\n";
+			encode += filters + AVSLogo(trim ? trimInfo[0] : 0) + fades;
+			string preview = avs + filters + AVSLogo(0) + fades;
 
 			File.WriteAllText(destination + @"\tools\temp\encode.avs", encode, Encoding.Default);
-			File.WriteAllText(destination + @"\tools\temp\preview.avs", avs + resizer + "214,122)\r\n", Encoding.Default);
-			File.WriteAllText(destination + @"\tools\temp\preview_full.avs", avs + resizer + resX + "," + resY + ")\r\n", Encoding.Default);
+			File.WriteAllText(destination + @"\tools\temp\preview.avs", preview + resizer + "214,122)\r\n", Encoding.Default);
+			File.WriteAllText(destination + @"\tools\temp\preview_full.avs", preview, Encoding.Default);
 			source = destination + @"\tools\temp\encode.avs";
 			use_avisynth = true;
+		}
+
+		// A number as AviSynth writes it
+		string AVSNumber(decimal value)
+		{
+			return value.ToString().Replace(",", ".");
+		}
+
+		// A fade line of the clip ("" for last, "logo = logo." for the logo), when it has frames
+		string AVSFade(string clip, string fade, decimal frames)
+		{
+			return frames > 0 ? clip + fade + "(" + frames + ")\r\n" : "";
+		}
+
+		// The black borders ffmpeg's cropdetect finds a third into the source, as a Crop line
+		string AVSAutoCrop()
+		{
+			string log = destination + @"\tools\temp\crop.vc";
+			startConvert(true, "ffmpeg.exe -ss " + full_duration / 3 + " -i \"" + textBox1.Text + "\" -vframes 100 -an -vf cropdetect -f null - 2> \"" + log + "\"", destination + @"\tools\ffmpeg");
+			MatchCollection found = Regex.Matches(File.ReadAllText(log), @"crop=(\d+):(\d+):(\d+):(\d+)");
+			if (found.Count == 0)
+				return "";
+			GroupCollection crop = found[found.Count - 1].Groups;
+			return "Crop(" + crop[3] + "," + crop[4] + "," + crop[1] + "," + crop[2] + ")\r\n";
+		}
+
+		// The subtitle line: the external file, or the source's track chosen in subBox extracted to tmp_subtitle.*
+		string AVSSubtitles()
+		{
+			string file = subtitleBox.Text;
+			if (subBox.SelectedIndex > 0)
+			{
+				Match track = Regex.Match(subBox.Text, @"^(\d+)\).*\*\.(\w+)$");
+				file = destination + @"\tools\temp\tmp_subtitle." + track.Groups[2].Value;
+				if (!isSubtitleExtracted || !File.Exists(file))
+				{
+					// subBox numbers .mkv tracks from 1 (mkvextract's IDs), ffmpeg counts streams from 0
+					int stream = int.Parse(track.Groups[1].Value) - (textBox1.Text.ToLower().EndsWith(".mkv") ? 1 : 0);
+					startConvert(true, "ffmpeg.exe -y -i \"" + textBox1.Text + "\" -map 0." + stream + " \"" + file + "\"", destination + @"\tools\ffmpeg");
+					isSubtitleExtracted = true;
+				}
+			}
+			if (vobsubBox.Checked)
+				return "VobSub(\"" + file + "\")\r\n";
+			Match font = Regex.Match(fontBox.Text, @"^(.+), Size: (\d+)$");
+			string style = ", font=\"" + font.Groups[1].Value + "\", size=" + font.Groups[2].Value + ", spc=" + charSpaceUpDown.Value
+				+ ", text_color=" + fontColorBox.Text.Replace("#", "$00") + ", halo_color=" + outlineColorBox.Text.Replace("#", "$00");
+			if (!subtitleDefault.Checked)
+				style += ", align=" + customSubPos.Value;
+			if (shadowBox.Checked)
+				style += ", shadow=" + distanceBar.Value + ", shadow_color=$" + (255 - opacityBar.Value * 255 / 100).ToString("X2") + "000000";
+			return "TextSub(\"" + file + "\"" + style + ")\r\n";
+		}
+
+		// The logo lines: the image between logoInfo's frames (counted from frame first) with its fades, over its corner
+		string AVSLogo(int first)
+		{
+			if (!logoBox.Checked)
+				return "";
+			string end = "FrameCount-1", before = "";
+			if (logoInfo[0] > -1 && logoInfo[1] > -1)
+			{
+				end = (logoInfo[1] - logoInfo[0]).ToString();
+				if (logoInfo[0] > first)
+					before = "BlankClip(logo, length=" + (logoInfo[0] - first) + ") ++ ";
+			}
+			string logo = "logo = ImageSource(\"" + logoPath.Text + "\", end=" + end + ", fps=FrameRate, pixel_type=\"RGB32\")\r\n"
+				+ AVSFade("logo = logo.", "FadeIn0", fadeLogoIn.Value) + AVSFade("logo = logo.", "FadeOut0", fadeLogoOut.Value)
+				+ "logo = " + before + "logo ++ BlankClip(logo, length=1)\r\n";
+			string x = posButton2.Checked || posButton4.Checked ? "Width-Width(logo)-" + logoX.Value : logoX.Value.ToString();
+			string y = posButton3.Checked || posButton4.Checked ? "Height-Height(logo)-" + logoY.Value : logoY.Value.ToString();
+			return logo + "Overlay(last, logo, x=" + x + ", y=" + y + ", mask=ShowAlpha(logo), opacity=" + AVSNumber(logoBar.Value / 100m) + ")\r\n";
 		}
 
 		#endregion
