@@ -182,9 +182,11 @@ namespace PSP
 
 		#region Device, logo, options and priority
 
-		// Resolutions a device plays: item 0 is automatic, the others start with WWWxHHH
+		// Resolutions a device plays: item 0 is automatic, the others start with WWWxHHH.
+		// The choice stays where the new list has it: SetPreset sets the resolution before the device.
 		void SetDevRes(int device)
 		{
+			int selected = resolutionBox.SelectedIndex;
 			string[][] resolutions = new string[][] {
 				new string[] { "480x272 (PSP)", "368x208 (PSP)", "320x240 (PSP)", "720x480 (PSP TV-out)" },
 				new string[] { "720x480 (NTSC)", "720x576 (PAL)", "640x480", "480x272" },
@@ -193,7 +195,7 @@ namespace PSP
 			resolutionBox.Items.Clear();
 			resolutionBox.Items.Add("Automatic");
 			resolutionBox.Items.AddRange(resolutions[device]);
-			resolutionBox.SelectedIndex = 0;
+			resolutionBox.SelectedIndex = selected > 0 && selected < resolutionBox.Items.Count ? selected : 0;
 		}
 
 		void DeviceBoxSelectedIndexChanged(object sender, EventArgs e)
@@ -314,14 +316,17 @@ namespace PSP
 			checkUpd = engineUpdate.Checked;
 		}
 
+		// MainFormLoad selects the heading before it adds the languages: only a filled list is a choice
 		void AlangBoxSelectedIndexChanged(object sender, EventArgs e)
 		{
-			SelectedAudioLanguage = alangBox.SelectedIndex;
+			if (alangBox.Items.Count > 1)
+				SelectedAudioLanguage = alangBox.SelectedIndex;
 		}
 
 		void SlangBoxSelectedIndexChanged(object sender, EventArgs e)
 		{
-			SelectedSubtitlesLanguage = slangBox.SelectedIndex;
+			if (slangBox.Items.Count > 1)
+				SelectedSubtitlesLanguage = slangBox.SelectedIndex;
 		}
 
 		void SubtitleButtonClick(object sender, EventArgs e)
