@@ -774,7 +774,7 @@ namespace PSP
                                 int i = 0;
 				foreach (String file in sr)
 				{
-					if (file.ToLower().Trim() == filename.ToLower().Trim()) 
+					if (System.IO.Path.GetFullPath(file).ToLower().Trim() == System.IO.Path.GetFullPath(filename).ToLower().Trim()) 
 					{
 						presetBox.SelectedIndex = i; 
 						return; 
