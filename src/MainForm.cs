@@ -164,13 +164,13 @@ namespace PSP
 									continue;
 								case "pass":
 									if (int.Parse(val) <= 1)
-										pass1.Checked = false;
+										pass1.Checked = true;
 									else
 										pass2.Checked = true;
 									continue;
 								case "pad":
 									if (int.Parse(val) <= 0)
-										padBox.Enabled = false;
+										padBox.Checked = false;
 									else
 										padBox.Checked = true;
 									continue;
@@ -192,7 +192,7 @@ namespace PSP
 									continue;
 								case "crop":
 									if (int.Parse(val) <= 0)
-										enableCropBox.Enabled = false;
+										enableCropBox.Checked = false;
 									else
 										enableCropBox.Checked = true;
 									continue;
@@ -354,7 +354,7 @@ namespace PSP
 									quantizerMinBox.SelectedIndex = int.Parse(val);
 									continue;
 								case "qmax":
-									quantizerMinBox.SelectedIndex = int.Parse(val);
+									quantizerMaxBox.SelectedIndex = int.Parse(val);
 									continue;
 								case "cq":
 									crfBar.Value = int.Parse(val);
