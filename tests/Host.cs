@@ -43,7 +43,7 @@ static class Host
 
 	static void AnswerMessageBoxes()
 	{
-		foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+		foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && !Held.Contains((string)Field(f, "msgbox_text"))).ToArray())
 		{
 			Messages.Add((string)Field(box, "msgbox_text"));
 			box.DialogResult = (MessageBoxButtons)Field(box, "msgbox_buttons") == MessageBoxButtons.OK ? DialogResult.OK : Answer;
@@ -157,5 +157,31 @@ static class Host
 	public static string Probe(string path)
 	{
 		return Run("ffprobe", "-v error -show_entries stream=codec_type,codec_name,width,height:format=duration -of compact \"" + path + "\"");
+	}
+
+	// Message boxes with these texts are left open for the test (OpenForm finds them)
+	public static readonly List<string> Held = new List<string>();
+
+	// The first open form of this type name (the program's small forms, message boxes, Mono's dialog forms), or null
+	public static Form OpenForm(string typeName)
+	{
+		return Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == typeName && f.Visible));
+	}
+
+	// Runs code that shows a file dialog (under Mono a modal form), answers it with this file name as a user would, and waits for the code
+	public static void AnswerFileDialog(Action show, string fileName)
+	{
+		var shown = System.Threading.Tasks.Task.Run(show);
+		Form dialog = null;
+		if (!WaitFor(() => (dialog = OpenForm("DialogForm")) != null, 30))
+			throw new TimeoutException("no file dialog");
+		Do(() =>
+		{
+			object owner = Field(dialog, "owner");
+			((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Text = fileName;
+			((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).PerformClick();
+		});
+		if (!shown.Wait(30000))
+			throw new TimeoutException("the file dialog stayed open");
 	}
 }
