@@ -19,7 +19,8 @@ namespace PSP
 			MainForm form = new MainForm();
 			form.Show();
 			form.CLIargs();
-			Application.Run(form);
+			if (!form.IsDisposed) // an invalid command line has closed it
+				Application.Run(form);
 		}
 	}
 }
