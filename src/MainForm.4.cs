@@ -288,7 +288,7 @@ namespace PSP
 		// Full path of a download inside the downloads folder
 		private string downloadTarget(string name)
 		{
-			string folder = Path.GetFullPath(destination + "\\downloads").TrimEnd('\\') + "\\";
+			string folder = Path.GetFullPath(destination + "\\downloads").TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			string target = Path.GetFullPath(folder + name + ".flv");
 			if (!target.StartsWith(folder, StringComparison.OrdinalIgnoreCase)) { throw new ArgumentException("name"); }
 			return target;
