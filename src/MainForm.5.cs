@@ -855,6 +855,7 @@ namespace PSP
 			};
 			audio_converted = false;
 			audio_extracted = false;
+			audio_load = false;
 			
 			foreach ( string file in tmp_files ) {
 				if (System.IO.File.Exists(file))
