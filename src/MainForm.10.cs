@@ -391,6 +391,31 @@ namespace PSP
 		void CrfBarScroll(object sender, EventArgs e)
 		{
 			crfLabel.Text = crfBar.Value.ToString();
+			if(crfBar.Value > 0) {
+				quantizerMinBox.SelectedIndex = 0;
+				quantizerMinBox.Enabled = false;
+				quantizerMaxBox.Enabled = false;
+				pass1.Enabled = false;
+				pass2.Enabled = false;
+				pass1.Checked = true;
+				limitPSPVC(false);
+			}
+			else {
+				if (crfBar.Value <= 0 && quantizerMinBox.SelectedIndex > 0) {
+					limitPSPVC(false);
+					quantizerMinBox.Enabled = true;
+					quantizerMaxBox.Enabled = true;
+					crfBar.Enabled = false;
+				}
+				else {
+					limitPSPVC(true);
+					quantizerMinBox.Enabled = true;
+					quantizerMaxBox.Enabled = true;
+					crfBar.Enabled = true;
+					pass1.Enabled = true;
+					pass2.Enabled = true;
+				}
+			}
 		}
 
 		void DecisionBarScroll(object sender, EventArgs e)

@@ -217,31 +217,7 @@ namespace PSP
             case "crf":
              crfBar.Value = Int32.Parse(value);
              crfLabel.Text = value;
-             if(crfBar.Value > 0) {
-              quantizerMinBox.SelectedIndex = 0;
-              quantizerMinBox.Enabled = false;
-              quantizerMaxBox.Enabled = false;
-              pass1.Enabled = false;
-              pass2.Enabled = false;
-              pass1.Checked = true;
-              limitPSPVC(false);
-             }
-             else {
-              if (crfBar.Value <= 0 && quantizerMinBox.SelectedIndex > 0) {
-               limitPSPVC(false);
-               quantizerMinBox.Enabled = true;
-               quantizerMaxBox.Enabled = true;
-               crfBar.Enabled = false;
-              }
-              else {
-               limitPSPVC(true);
-               quantizerMinBox.Enabled = true;
-               quantizerMaxBox.Enabled = true;
-               crfBar.Enabled = true;
-               pass1.Enabled = true;
-               pass2.Enabled = true;
-              }
-             } break;
+             CrfBarScroll(null, null); break;
            } // end switch
           } // end if
           }
@@ -587,7 +563,7 @@ namespace PSP
      while(total_bitrate % 16 != 0)
       total_bitrate--;
      int index = 0;
-     if(total_bitrate >= bitrateBox.Items.Count - 1) {
+     if(total_bitrate >= 4000) {
        bitrateBox.SelectedIndex = bitrateBox.Items.Count - 1;
      }
      else {
