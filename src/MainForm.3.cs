@@ -287,12 +287,13 @@ public partial class MainForm : System.Windows.Forms.Form {
 							jobBox.Enabled = false;
 						}
 						if (autoconvertBox.Checked && download_batch_done) {
+							download_log((download_nr + 1).ToString(), FilenameBox.Text, urlBox.Text, true);
 							Array.Resize(ref download_task, 0);
 							download_nr = 0;
+							autoconvertBox.Checked = false;
 							jobBox.SelectedIndex = 0;
 							Thread.Sleep(600);
 							Start(0);
-							autoconvertBox.Checked = false;
 							return;
 						}
 					}

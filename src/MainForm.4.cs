@@ -253,7 +253,7 @@ namespace PSP
 			
 			// Reads one part of the array (=one line)
 			if (download_batch && download_task.Length > 1)
-			{ string[] task = download_task[download_nr].Split('|'); FilenameBox.Text = task[0]; urlBox.Text = task[1]; }
+			{ string[] task = download_task[download_nr].Split('|'); FilenameBox.Text = task[0]; urlBox.Text = task[1]; download_batch_done = download_nr >= download_task.Length - 1; }
 
 			try
 			{

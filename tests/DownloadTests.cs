@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using PSP;
@@ -60,12 +61,13 @@ public class DownloadTests : IDisposable
 			return requests.Count(line => line != null && line.Contains("GET /go/go.php?check=2006&site=") && line.Contains(file + " HTTP"));
 	}
 
-	// Types the link and name on the download page, picks this machine's server and clicks Download
-	void Download(string url, string name = "")
+	// Types the link and name on the download page, picks this machine's server (and "Convert when done" into the test's folder) and clicks Download
+	void Download(string url, string name = "", bool convert = false)
 	{
-		form = Host.Start();
+		form = Host.Start("-o", folder);
 		Host.Do(() =>
 		{
+			form.Get<CheckBox>("autoconvertBox").Checked = convert;
 			form.Get<ComboBox>("serverBox").SelectedIndex = 1;
 			form.Get<TextBox>("urlBox").Text = url;
 			form.Get<TextBox>("FilenameBox").Text = name;
@@ -104,6 +106,17 @@ public class DownloadTests : IDisposable
 		Assert.Contains(" » [ Task ] - 1 » FAIL!\n » [ Name ] - \"short\"", log);
 		Assert.Contains(" » [ Task ] - 2 » SUCCESS!\n » [ Name ] - \"batched\"\n » [ Link ] - " + Site + "clip.flv", log);
 		Assert.Equal(1, Host.Do(() => form.Get<ComboBox>("jobBox").Items.Count));
+	}
+
+	[Fact]
+	public void ABatchConvertedWhenDoneDownloadsAndConvertsEveryFile()
+	{
+		File.WriteAllText(batch, "first|" + Site + "clip.flv\r\nsecond|" + Site + "clip.flv");
+		Download("<batch>", convert: true);
+		Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(folder, "second.mp4")) && Host.Do(() => !form.isRunning && form.Get<Button>("button3").Enabled), 240), Host.Log());
+		Assert.Equal(2, Fetched("clip.flv"));
+		Assert.Equal(2, Regex.Matches(File.ReadAllText(Path.Combine(Host.Bin, "download_log.txt")), "SUCCESS!").Count);
+		Assert.Contains("codec_type=video", Host.Probe(Path.Combine(folder, "first.mp4")));
 	}
 
 	[Fact]
