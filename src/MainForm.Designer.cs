@@ -1817,7 +1817,7 @@ namespace PSP
 			// 
 			// trimTimer
 			// 
-			this.trimTimer.Interval = 100;
+			this.trimTimer.Interval = 16;
 			this.trimTimer.Tick += new System.EventHandler(this.TrimTimerTick);
 			// 
 			// playTimer

@@ -62,6 +62,27 @@ public class PreviewTests
 		}
 	}
 
+	// The bar follows the playing preview frame by frame, then stops at its end and shows Play again
+	[Fact]
+	public void TheTrimBarKeepsUpWithThePreviewToItsEnd()
+	{
+		MainForm form = Host.Start("-i", Host.Clip(Path.Combine(folder, "ten.mp4"), 10), "-t", "ten", "-o", folder);
+		try
+		{
+			form.Call("TrimPlayClick");
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			System.Threading.Thread.Sleep(5000);
+			double ratio = Host.Do(() => TimeSpan.Parse(Pos(form).Substring(5), CultureInfo.InvariantCulture).TotalSeconds / clock.Elapsed.TotalSeconds);
+			Assert.InRange(ratio, 0.9, 1.05);
+			Assert.True(Host.WaitFor(() => Is(form, f => f.Get<Button>("trimPlay").Visible), 10), Pos(form));
+			Assert.True(Is(form, f => f.Get<TrackBar>("trimBar").Value == f.Get<TrackBar>("trimBar").Maximum));
+		}
+		finally
+		{
+			form.Quit();
+		}
+	}
+
 	[Fact]
 	public void MarkersTrimTheConversionAndPlaceTheThumbnail()
 	{

@@ -107,14 +107,15 @@ namespace Microsoft.DirectX.AudioVideoPlayback
 			set { pos = Math.Max(0, Math.Min(value, duration)); since = DateTime.UtcNow; }
 		}
 
-		// While playing, the position follows real time; at the end it stops on Duration.
+		// While playing, the position follows real time; at the end it holds at Duration and stays playing,
+		// as a DirectShow graph does until it is stopped, paused or sought.
 		void Advance()
 		{
 			if (!playing) return;
 			DateTime now = DateTime.UtcNow;
 			pos += (now - since).TotalSeconds;
 			since = now;
-			if (pos >= duration) { pos = duration; playing = false; }
+			if (pos >= duration) pos = duration;
 		}
 
 		public void Play() { Advance(); playing = true; since = DateTime.UtcNow; Advance(); }
