@@ -243,6 +243,25 @@ public class SettingsTests
 		}
 	}
 
+	// The priority chosen before Convert is set on the encoders the program starts (ffmpeg.exe: here its stand-in) and on those they start
+	[Fact]
+	public void APriorityChosenBeforeConvertReachesEveryEncoder()
+	{
+		MainForm form = Host.Start("-i", Host.Clip(Path.Combine(folder, "clip.mp4"), 20, "640x360"), "-t", "low", "-o", folder);
+		Choose(form, "priorityBox", "Low");
+		form.Call("Button3Click");
+		var seen = new System.Collections.Generic.List<string>();
+		Host.WaitFor(() =>
+		{
+			seen.AddRange(Host.Run("ps", "-eo etimes=,ni=,comm=,args=").Split('\n').Select(line => line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries))
+				.Where(words => words.Length == 4 && words[0] != "0" && (words[2] == "ffmpeg" || words[3].Contains("ffmpeg_old.py"))).Select(words => words[1]));
+			return Ready(form) && File.Exists(Path.Combine(folder, "low.mp4"));
+		}, 240);
+		form.Quit();
+		Assert.NotEmpty(seen);
+		Assert.All(seen, nice => Assert.Equal("19", nice));
+	}
+
 	[Fact]
 	public void AsksOnceForTheCodecPackThenOnlyLogsIt()
 	{

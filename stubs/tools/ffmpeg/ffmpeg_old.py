@@ -1,8 +1,9 @@
 #!/usr/bin/env python3
 # Stands in for tools\ffmpeg\ffmpeg.exe and aac.dll, the two 2010 (SVN) ffmpeg builds PSP Video Converter ships
-# (both are sh wrappers that exec this). It turns the 2010 command line into one for Debian's /usr/bin/ffmpeg and
-# runs that as its child, so a process named "ffmpeg" lives as long as the encode (Timer1Tick, killffmpeg; killing
-# it ends this run), and gives the log back in the 2010 form: a probe (`-i file` alone) prints the old header
+# (both are sh wrappers that exec this with the build's copy of python3 named ffmpeg, so that from its start this run
+# is a process named "ffmpeg", as ffmpeg.exe is: SetPriority, Timer1Tick and killffmpeg find it). It turns the 2010
+# command line into one for Debian's /usr/bin/ffmpeg and runs that as its child (which inherits the priority set on
+# this process; killing it ends this run), and gives the log back in the 2010 form: a probe (`-i file` alone) prints the old header
 # ("Stream #0.1(eng): Audio: aac, 44100 Hz, ..."), an encode prints progress with "time=12.34" in seconds.
 # AviSynth inputs (.avs) are read as the table of calls in SOURCES/CALLS (variables, `.` chains, `last` implicit,
 # Import, ++) and become ffmpeg inputs plus a -filter_complex graph; other calls are skipped with a line on stderr.
@@ -236,6 +237,16 @@ def matrix(s, c, a):  # ColorMatrix(mode="Rec.709->Rec.601")
     return V(c, len(m) == 2 and 'colormatrix=%s:%s' % tuple(m))
 
 
+def normalize(s, c, a):  # as AviSynth: find the peak (a run of the graph so far), then raise it to full scale
+    if not c.get('a'): return c
+    o = F([c['a']], 'volumedetect', 'a')
+    r = subprocess.run([FF, '-nostdin', '-hide_banner'] + [x for i in INS for x in i] + ['-filter_complex', graph([o]),
+                        '-map', '[%s]' % o, '-f', 'null', '-'], stderr=subprocess.PIPE, stdin=subprocess.DEVNULL)
+    FR.pop()
+    m = re.search(r'max_volume: (-?[\d.]+) dB', r.stderr.decode('utf-8', 'replace'))
+    return A(c, m and float(m.group(1)) < 0 and 'volume=%sdB' % g(-float(m.group(1))))
+
+
 def info(k): return lambda s, c, a: c.get(k) or 0
 
 
@@ -250,7 +261,7 @@ CALLS = dict(
     flipvertical=turn('vflip', 0), fliphorizontal=turn('hflip', 0),
     fadein=fade(['in']), fadeout=fade(['out']), fadeio=fade(['in', 'out']), textsub=textsub, vobsub=vobsub, overlay=overlay,
     changefps=cfps, assumefps=cfps, convertfps=cfps, delayaudio=delay, downmixaudio=downmix,
-    normalize=lambda s, c, a: A(c, 'loudnorm,aresample=%d' % (c.get('ar') or 44100)),
+    normalize=normalize,
     amplify=lambda s, c, a: A(c, 'volume=%s' % g(float(a(0, 'amount', 1)))),
     amplifydb=lambda s, c, a: A(c, 'volume=%sdB' % g(float(a(0, 'amount', 0)))),
     ssrc=lambda s, c, a: A(c, 'aresample=%d' % a(0, 'samplerate'), ar=a(0, 'samplerate')),
