@@ -1,6 +1,8 @@
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using PSP;
 using Xunit;
@@ -22,10 +24,15 @@ public class ConvertTests
 		return Host.Do(() => !form.isRunning && form.Get<Button>("button3").Enabled && !form.Get<Button>("button2").Visible);
 	}
 
-	// Analyses the clip, converts it with the form's Convert button and waits for the end
-	MainForm Convert(string title, System.Action<MainForm> settings = null)
+	// Analyses the clip (or keeps the form's, with a new log), converts it with the form's Convert button and waits for the end
+	MainForm Convert(string title, System.Action<MainForm> settings = null, MainForm again = null)
 	{
-		MainForm form = Host.Start("-i", clip, "-t", title, "-o", folder);
+		MainForm form = again ?? Host.Start("-i", clip, "-t", title, "-o", folder);
+		if (again != null)
+		{
+			File.Delete(Path.Combine(Host.Bin, "PSPVC.log"));
+			Host.Do(() => form.Get<TextBox>("titleBox").Text = title);
+		}
 		if (settings != null)
 			Host.Do(() => settings(form));
 		form.Call("Button3Click");
@@ -106,6 +113,55 @@ public class ConvertTests
 		string probe = Host.Run("ffprobe", "-v error -select_streams v -show_entries stream=width,height,r_frame_rate,display_aspect_ratio -of compact \"" + Path.Combine(folder, "ps3.mp4") + "\"");
 		Assert.Contains("width=640|height=360|display_aspect_ratio=4:3|r_frame_rate=2997/125", probe);
 		Assert.Contains("crf=30.0", File.ReadAllText(Path.Combine(folder, "ps3.mp4")));
+	}
+
+	// A changed audio setting makes the next Convert of the same file extract its audio again
+	[Fact]
+	public void ConvertsTheSameFileAgainAfterTheAudioBitrateChanged()
+	{
+		MainForm form = Convert("first");
+		Convert("second", f => f.Get<ComboBox>("comboBox1").SelectedItem = 160, form).Quit();
+		string rate = Host.Run("ffprobe", "-v error -select_streams a -show_entries stream=bit_rate -of csv=p=0 \"" + Path.Combine(folder, "second.mp4") + "\"");
+		Assert.InRange(int.Parse(rate.Trim()), 150000, 170000);
+		Assert.Empty(Host.Messages);
+	}
+
+	[Fact]
+	public void ASizeTargetSelectsTheBitrateItNeedsAboveTheListLength()
+	{
+		MainForm form = Host.Start("-i", Host.Clip(Path.Combine(folder, "twenty.mp4"), 20, "640x480"));
+		Host.Do(() => form.Get<TextBox>("filesizeBox").Text = "3");
+		Assert.Equal("992 kbps", form.Get<ComboBox>("bitrateBox").Text);
+		form.Quit();
+	}
+
+	// CRF is one-pass only: the bar forces one pass (and gives the boxes back at 0), so a two-pass choice still converts
+	[Fact]
+	public void TheCrfBarForcesOnePass()
+	{
+		bool forced = false;
+		MainForm form = Convert("crf", f =>
+		{
+			f.Get<RadioButton>("pass2").Checked = true;
+			f.Get<TrackBar>("crfBar").Value = 30;
+			f.Call("CrfBarScroll");
+			forced = f.Get<RadioButton>("pass1").Checked && !f.Get<RadioButton>("pass2").Enabled && !f.Get<ComboBox>("bitrateBox").Enabled;
+		});
+		Host.Do(() => { form.Get<TrackBar>("crfBar").Value = 0; form.Call("CrfBarScroll"); });
+		Assert.True(Host.Do(() => form.Get<RadioButton>("pass2").Enabled && form.Get<ComboBox>("bitrateBox").Enabled && form.Get<ComboBox>("quantizerMinBox").Enabled));
+		form.Quit();
+		Assert.True(forced);
+		Assert.Contains("crf=30.0", File.ReadAllText(Path.Combine(folder, "crf.mp4")));
+	}
+
+	// Volume AUTO writes Normalize(): the audio is raised until its peak reaches full scale
+	[Fact]
+	public void VolumeAutoRaisesThePeakToFullScale()
+	{
+		Host.Run("ffmpeg", "-loglevel error -y -f lavfi -i testsrc=size=320x240:rate=25 -f lavfi -i \"aevalsrc=0.1*sin(2*PI*440*t)|0.1*sin(2*PI*440*t):s=44100\" -t 3 -pix_fmt yuv420p -c:a aac -b:a 192k \"" + clip + "\"");
+		Convert("loud", form => form.Get<TrackBar>("trackBar1").Value = 1001).Quit();
+		string peak = Regex.Match(Host.Run("ffmpeg", "-i \"" + Path.Combine(folder, "loud.mp4") + "\" -af volumedetect -vn -f null -"), @"max_volume: (-?[\d.]+) dB").Groups[1].Value;
+		Assert.InRange(double.Parse(peak, CultureInfo.InvariantCulture), -1, 0);
 	}
 
 	// megatest's rate control, device and frame-rate rules, read from the command line it builds
