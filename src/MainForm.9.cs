@@ -586,6 +586,7 @@ namespace PSP
    #region AudioOnly
    void AudioOnlyCheckedChanged(object sender, EventArgs e)
    {
+    audio_converted = false;
     if (audioOnly.Checked == true) 
     {
      groupBox3.Enabled = false;
