@@ -216,7 +216,6 @@ namespace PSP
              forceBox.Checked = Convert.ToBoolean(value); break;
             case "crf":
              crfBar.Value = Int32.Parse(value);
-             crfLabel.Text = value;
              CrfBarScroll(null, null); break;
            } // end switch
           } // end if
