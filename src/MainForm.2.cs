@@ -390,7 +390,7 @@ namespace PSP
                         setupClient.DownloadFile("http://converter-updates.example/cccp.php", destination + @"\tools\" + file);
                         frm.label1.Text = "Installing CCCP, please wait!";
                         frm.Update();
-                        ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("CMD", "/C " + file);
+                        ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo(destination + @"\tools\" + file);
                         psi.UseShellExecute = false;
                         psi.WorkingDirectory = destination + @"\tools";
                         Process proc1 = Process.Start(psi);
@@ -655,7 +655,7 @@ namespace PSP
         {
             timer1.Stop();
             timer1.Enabled = false;
-            remember_video_folder = Path.GetDirectoryName(textBox1.Text).ToString();
+            try { remember_video_folder = Path.GetDirectoryName(textBox1.Text).ToString(); } catch {}
 			if (textBox1.Text.EndsWith(".xml")==true && allFiles.Checked!=true)
             {
                 try

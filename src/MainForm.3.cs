@@ -48,7 +48,7 @@ public partial class MainForm : System.Windows.Forms.Form {
 			if (File.Exists(d2v + ".d2v")) {
 				FileStream fs = new FileStream(d2v + ".d2v", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				StreamReader sr = new StreamReader(fs);
-				sr.BaseStream.Seek(-40, SeekOrigin.End);
+				sr.BaseStream.Seek(-Math.Min(40, fs.Length), SeekOrigin.End);
 				string text = sr.ReadToEnd().Trim();
 				fs.Close();
 				sr.Close();
@@ -83,12 +83,14 @@ public partial class MainForm : System.Windows.Forms.Form {
 				PSPVCLog("Error! Couldn't read info from vob.vc!\r\n");
 			}
 			MatchCollection d3 = Regex.Matches(vobInfo, @"Duration: (\d+):(\d+):(\d+)", RegexOptions.Multiline);
-			int hours3 = int.Parse(d3[0].Groups[1].ToString()) * 60 * 60;
-			int minutes3 = int.Parse(d3[0].Groups[2].ToString()) * 60;
-			int seconds3 = int.Parse(d3[0].Groups[3].ToString());
-			duration2 = d3[0].Groups[1].ToString() + ":" + d3[0].Groups[2].ToString() + ":" + d3[0].Groups[3].ToString();
+			if (d3.Count > 0) {
+				int hours3 = int.Parse(d3[0].Groups[1].ToString()) * 60 * 60;
+				int minutes3 = int.Parse(d3[0].Groups[2].ToString()) * 60;
+				int seconds3 = int.Parse(d3[0].Groups[3].ToString());
+				duration2 = d3[0].Groups[1].ToString() + ":" + d3[0].Groups[2].ToString() + ":" + d3[0].Groups[3].ToString();
+				vobduration = hours3 + minutes3 + seconds3;
+			}
 			d3 = null;
-			vobduration = hours3 + minutes3 + seconds3;
 			try {
 				File.Delete(destination + "\\tools\\temp\\vob.vc");
 			} catch {}
@@ -112,7 +114,7 @@ public partial class MainForm : System.Windows.Forms.Form {
 					return;
 				}
 				//if dvd is loaded and correct! then set length
-				if (isMPEG) {
+				if (isMPEG && vobduration > 0) {
 					full_duration = vobduration;
 					duration = vobduration;
 				} else {
@@ -236,9 +238,9 @@ public partial class MainForm : System.Windows.Forms.Form {
 						subtitles2 = null;
 					}
 					//bitrate and misc, print final information of streams
-					string fps3 = Regex.Replace(fps2.ToString(), @"[^\d]", "");
-					fps3 = fps3.PadRight(4, '0');
-					video_fps = decimal.Parse(fps3) / 100;
+					string fps3 = Regex.Replace(fps2.ToString(), @"[^\d.]", "");
+					fps3 = fps3.PadLeft(1, '0');
+					video_fps = decimal.Parse(fps3, System.Globalization.CultureInfo.InvariantCulture);
 					try {
 						//fps -> keyframe stuff
 						trimBar.Maximum = Convert.ToInt32(duration * video_fps);

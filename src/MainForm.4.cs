@@ -196,13 +196,13 @@ namespace PSP
 				try
 				{
 					FileStream datei = new FileStream(destination + "\\batch.pspvc", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-					StreamReader reader = new StreamReader(datei); string s = reader.ReadToEnd() + "\r\n";
+					StreamReader reader = new StreamReader(datei); string s = reader.ReadToEnd().TrimEnd('\r', '\n') + "\r\n";
 					reader.Close(); datei.Close();
 					
 					download_task = Regex.Split(s, "\\r\\n"); // split into new line
 					Array.Resize(ref download_task, download_task.Length - 1); // remove last empty line
 					
-					if (download_task.Length < 2) { MessageBox.Show(languageMsg("batch_err"), "More tasks needed!"); return; }
+					if (download_task.Length < 2) { cancelDownload.Visible = false; MessageBox.Show(languageMsg("batch_err"), "More tasks needed!"); return; }
 				}
 				catch
 				{
@@ -282,7 +282,11 @@ namespace PSP
 				client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(OnDownloadProgressChanged);
 				client.DownloadFileCompleted += new AsyncCompletedEventHandler(completedDownload);
 			}
-			catch {}
+			catch
+			{
+				progressText.Text = "» " + languageMsg("stats_conn_err");
+				cancelDownload.Visible = false; urlBox.Enabled = true; FilenameBox.Enabled = true;
+			}
 		}
 		
 		// Full path of a download inside the downloads folder
@@ -347,7 +351,7 @@ namespace PSP
 			FileInfo size = new FileInfo(destination + "\\downloads\\" + FilenameBox.Text + ".flv");
 
 			// trying to download again?
-			if (size.Length < 1000 && tries < 3)
+			if ((!size.Exists || size.Length < 1000) && tries < 3)
 			{ toolStripProgressBar1.Value = 0; tries = tries + 1; Download(); return; }
 			else
 			{

@@ -465,6 +465,7 @@ namespace PSP
 			{
 				MessageBox.Show("Invalid Command Line!");
 				Close();
+				return;
 			}
 			CLtimer.Enabled = true;
 			CLtimer.Start();
@@ -490,9 +491,14 @@ namespace PSP
 					RegistryKey cccp = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Combined-Community-Codec-Pack");
 					if (cccp != null)
 					{
-						StreamWriter status = new StreamWriter(destination + "\\tools\\cpack.ind");
-						status.Write(":)");
-						status.Close();
+						try
+						{
+							StreamWriter status = new StreamWriter(destination + "\\tools\\cpack.ind");
+							status.Write(":)");
+							status.Close();
+						}
+						catch {}
+						cccp.Close();
 					}
 					else // It's not there!!
 					{

@@ -41,11 +41,19 @@ public class ConvertTests
 		return form;
 	}
 
+	void Drop(MainForm form, string file)
+	{
+		form.Call("textBox1_DragDrop", null, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { file }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+	}
+
+	// A missing file given on the command line is refused and the form stays; then a dropped clip, a 120 fps clip and a
+	// VOB whose index names a moved source (its duration comes from the file itself) are analysed
 	[Fact]
 	public void AnalysesADroppedSource()
 	{
-		MainForm form = Host.Start();
-		form.Call("textBox1_DragDrop", null, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { clip }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+		MainForm form = Host.Start("-i", Path.Combine(folder, "missing.avi"));
+		Assert.Equal(new[] { "The file could not be found or read." }, Host.Messages);
+		Drop(form, clip);
 		try
 		{
 			Assert.Contains("640x360", form.Get<Label>("videoInfo").Text);
@@ -55,6 +63,17 @@ public class ConvertTests
 			Assert.Equal("480", form.Get<TextBox>("customResX").Text);
 			Assert.Equal("272", form.Get<TextBox>("customResY").Text);
 			Assert.Equal(75, form.Get<TrackBar>("trimBar").Maximum);
+
+			Host.Run("ffmpeg", "-loglevel error -y -f lavfi -i testsrc=size=320x240:rate=120 -t 2 -pix_fmt yuv420p \"" + folder + "/fast.mp4\"");
+			Drop(form, Path.Combine(folder, "fast.mp4"));
+			Assert.Contains("~ 120 fps", form.Get<Label>("videoInfo").Text);
+			Assert.Equal(240, form.Get<TrackBar>("trimBar").Maximum);
+
+			Host.Run("ffmpeg", "-loglevel error -y -i \"" + clip + "\" -c:v mpeg2video -c:a mp2 -f vob \"" + folder + "/dvd.vob\"");
+			File.WriteAllText(Path.Combine(folder, "dvd.d2v"), "DGIndexProjectFile16\r\n1\r\n" + folder + "/moved/dvd.vob\r\n\r\nFINISHED  100.00% VIDEO\r\n");
+			Drop(form, Path.Combine(folder, "dvd.vob"));
+			Assert.Contains("640x360", form.Get<Label>("videoInfo").Text);
+			Assert.Equal("dvd", form.Get<TextBox>("titleBox").Text);
 		}
 		finally
 		{

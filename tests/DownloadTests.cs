@@ -111,7 +111,7 @@ public class DownloadTests : IDisposable
 	[Fact]
 	public void ABatchConvertedWhenDoneDownloadsAndConvertsEveryFile()
 	{
-		File.WriteAllText(batch, "first|" + Site + "clip.flv\r\nsecond|" + Site + "clip.flv");
+		File.WriteAllText(batch, "first|" + Site + "clip.flv\r\nsecond|" + Site + "clip.flv\r\n");
 		Download("<batch>", convert: true);
 		Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(folder, "second.mp4")) && Host.Do(() => !form.isRunning && form.Get<Button>("button3").Enabled), 240), Host.Log());
 		Assert.Equal(2, Fetched("clip.flv"));
