@@ -111,7 +111,8 @@ namespace PSP
 			string resX = customResX.Text, resY = customResY.Text;
 			if (resX.Length == 0 || resY.Length == 0)
 			{
-				string[] res = resolutionBox.Text.Substring(0, 7).Split('x');
+				// no size worked out for the automatic entry (a source without video): the device's first size
+				string[] res = resolutionBox.Items[Math.Max(resolutionBox.SelectedIndex, 1)].ToString().Substring(0, 7).Split('x');
 				resX = res[0];
 				resY = res[1];
 			}

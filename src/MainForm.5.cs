@@ -96,7 +96,7 @@ namespace PSP
 				log = new System.IO.FileStream(strFilePath, System.IO.FileMode.Open,
 				System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
 				getData = new System.IO.StreamReader(log);
-				log.Seek(-200, System.IO.SeekOrigin.End);
+				log.Seek(-Math.Min(200, log.Length), System.IO.SeekOrigin.End);
 				contents = getData.ReadToEnd();
 				log.Close();
 				getData.Close();
@@ -230,7 +230,7 @@ namespace PSP
 							extractAudioFromVideo();;
 						} else {
 							FileInfo f = new FileInfo(destination+@"\tools\temp\tmp_audio.wav");
-							long s = f.Length;
+							long s = f.Exists ? f.Length : 0;
 							
 							if (s < 1000 && error_attempt < 3)
 							{
@@ -349,8 +349,8 @@ namespace PSP
 					{
 						progressText.Text = "» " + languageMsg("stats_audio_conv") + " (cpu: " + pspvc_cpu + "%)";
 						notifyIcon1.Text = "Audio Converted: " + meter.ToString() + "%";
+						PSPVCStatus = 5;
 					}
-					PSPVCStatus = 5;
 				}
 				else
 				{
@@ -390,7 +390,7 @@ namespace PSP
 		private void exitPreview()
 		{
 			try {
-				video.Dispose();
+				if (video != null) video.Dispose();
 				video      = null;
 				previewVideo.Visible = false;
 				fullDisplay.Visible = false;
@@ -450,7 +450,7 @@ namespace PSP
 						MessageBox.Show(languageMsg("enc_error"));
 						
 						button2.Visible = false;
-						PSPVCLog("Error! tmp_audio.m4a = " + f_A + ", tmp_video.mp4 = " + f_V + "\r\n");
+						PSPVCLog("Error! tmp_audio.m4a = " + s_A + ", tmp_video.mp4 = " + s_V + "\r\n");
 						
 						System.IO.FileStream logZ;
 						System.IO.StreamReader getDataZ;
@@ -801,6 +801,7 @@ namespace PSP
 				if (previewBox.Checked)
 				{
 					string avs_file = destination + @"\tools\temp\preview.avs";
+					if (video != null) video.Dispose();
 					video      = new Microsoft.DirectX.AudioVideoPlayback.Video(avs_file);
 					
 					video.Audio.Dispose();
@@ -874,6 +875,7 @@ namespace PSP
 			proc.CreateNoWindow = true;
 			Process pr = Process.Start(proc);
 			pr.WaitForExit();
+			pr.Dispose();
 		}
 		
 		private void playPreview()

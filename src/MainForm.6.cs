@@ -362,10 +362,10 @@ namespace PSP
 					
 					//Normal delay
 					if (delayBar.Value != 0 && delayBar.Value != 2001) {
-						fn += "DelayAudio(" + delayLabel.Text + ")";
+						fn += "DelayAudio(" + delayLabel.Text + ")\r\n";
 						//AutoDelay
 					} else if (delayBar.Value == 2001 && videoDelay != "0") {
-						fn += "DelayAudio(" + videoDelay + ")";
+						fn += "DelayAudio(" + videoDelay + ")\r\n";
 					} 
 					//Normalize
 					if (trackBar1.Value == 1001) {
@@ -395,7 +395,7 @@ namespace PSP
 						} else {
 							switch (samplerate) {
 				                case "22050":
-				                case "34000":
+				                case "32000":
 				                case "24000":
 				                case "44100":
 				                case "48000":

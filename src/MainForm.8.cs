@@ -274,6 +274,11 @@ namespace PSP
 				logoMarkStart.Visible=true;
 				logoMarkStop.Visible=true;
 			}
+			else
+			{
+				logoMarkStart.Visible=false;
+				logoMarkStop.Visible=false;
+			}
 			
 			deviceBox.SelectedIndex = int.Parse(split[102]);
 			
@@ -547,8 +552,8 @@ namespace PSP
 				
 				if (deviceBox.SelectedIndex==0)
 				{
-					if (AVX == 480 && AVY >= 250) AVY = 272;
-					if (AVX <= 0) AVX = 480;
+					if (AVX == 480 && AVY >= 250) ResY = 272;
+					if (AVX <= 0) ResX = 480;
 				}
 				
 				if(avs)
@@ -716,7 +721,7 @@ namespace PSP
 									"<fadeout>"+fadeOut.Value+"</fadeout>\r\n" +
 									"\r\n" +
 									
-									"<font>"+fontBox.Text+"</font>\r\n" +
+									"<font>"+System.Security.SecurityElement.Escape(fontBox.Text)+"</font>\r\n" +
 									"<space>"+charSpaceUpDown.Value+"</space>\r\n" +
 									"<color>"+fontColorBox.Text+"</color>\r\n" +
 									"<outline>"+outlineColorBox.Text+"</outline>\r\n" +
@@ -732,7 +737,7 @@ namespace PSP
 									"\r\n" +
 									
 									"<logo_enabled>"+logoBox.Checked+"</logo_enabled>\r\n" +
-									"<logo_img>"+logoPath.Text+"</logo_img>\r\n" +
+									"<logo_img>"+System.Security.SecurityElement.Escape(logoPath.Text)+"</logo_img>\r\n" +
 									"<logo_offset1>"+posButton1.Checked+"</logo_offset1>\r\n" +
 									"<logo_offset2>"+posButton2.Checked+"</logo_offset2>\r\n" +
 									"<logo_offset3>"+posButton3.Checked+"</logo_offset3>\r\n" +
@@ -763,7 +768,7 @@ namespace PSP
 	
 				String filename = saveFileDialog1.FileName.ToString();
 				
-				StreamWriter xmlsave = new System.IO.StreamWriter(filename, false, System.Text.Encoding.GetEncoding("Shift_JIS"));
+				StreamWriter xmlsave = new System.IO.StreamWriter(filename, false, System.Text.Encoding.UTF8);
 				xmlsave.Write(options);
 				xmlsave.Close();
 

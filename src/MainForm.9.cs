@@ -744,7 +744,7 @@ namespace PSP
      if (trimBar.Value >= trimBar.Maximum) {
       try {
        video.Pause();
-       video.CurrentPosition = (double)trimBar.Value;
+       video.CurrentPosition = trimBar.Value / Convert.ToDouble(video_fps);
       }
       catch {}
       trimTimer.Stop();

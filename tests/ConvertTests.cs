@@ -173,14 +173,20 @@ public class ConvertTests
 		Assert.Contains("crf=30.0", File.ReadAllText(Path.Combine(folder, "crf.mp4")));
 	}
 
-	// Volume AUTO writes Normalize(): the audio is raised until its peak reaches full scale
+	// Volume AUTO writes Normalize(): the audio is raised until its peak reaches full scale, also after a manual delay
 	[Fact]
 	public void VolumeAutoRaisesThePeakToFullScale()
 	{
 		Host.Run("ffmpeg", "-loglevel error -y -f lavfi -i testsrc=size=320x240:rate=25 -f lavfi -i \"aevalsrc=0.1*sin(2*PI*440*t)|0.1*sin(2*PI*440*t):s=44100\" -t 3 -pix_fmt yuv420p -c:a aac -b:a 192k \"" + clip + "\"");
-		Convert("loud", form => form.Get<TrackBar>("trackBar1").Value = 1001).Quit();
-		string peak = Regex.Match(Host.Run("ffmpeg", "-i \"" + Path.Combine(folder, "loud.mp4") + "\" -af volumedetect -vn -f null -"), @"max_volume: (-?[\d.]+) dB").Groups[1].Value;
-		Assert.InRange(double.Parse(peak, CultureInfo.InvariantCulture), -1, 0);
+		Convert("loud", form =>
+		{
+			form.Get<TrackBar>("trackBar1").Value = 1001;
+			form.Get<TrackBar>("delayBar").Value = 50;
+			form.Call("DelayBarScroll");
+		}).Quit();
+		string levels = Host.Run("ffmpeg", "-i \"" + Path.Combine(folder, "loud.mp4") + "\" -af volumedetect,silencedetect=d=0.2 -vn -f null -");
+		Assert.InRange(double.Parse(Regex.Match(levels, @"max_volume: (-?[\d.]+) dB").Groups[1].Value, CultureInfo.InvariantCulture), -1, 0);
+		Assert.InRange(double.Parse(Regex.Match(levels, @"silence_end: ([\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 0.45, 0.55);
 	}
 
 	// megatest's rate control, device and frame-rate rules, read from the command line it builds
@@ -223,6 +229,15 @@ public class ConvertTests
 		File.Delete(song);
 		Assert.Contains("codec_type=audio", probe);
 		Assert.DoesNotContain("codec_type=video", probe);
+
+		// a source without video: no size is worked out for the automatic resolution
+		string mp3 = Path.Combine(folder, "tone.mp3");
+		Host.Run("ffmpeg", "-loglevel error -y -f lavfi -i sine=frequency=440 -t 3 \"" + mp3 + "\"");
+		Convert("tone", null, Host.Start("-i", mp3)).Quit();
+		song = Path.Combine(Host.Bin, "music", "tone.mp4");
+		probe = Host.Probe(song);
+		File.Delete(song);
+		Assert.Contains("codec_name=aac|codec_type=audio", probe);
 	}
 
 	[Fact]

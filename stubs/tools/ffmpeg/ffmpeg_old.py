@@ -278,7 +278,7 @@ TOK = re.compile(r'(?P<sp>[ \t]+|\\[ \t]*\r?\n|\r?\n[ \t]*\\|#[^\n]*|/\*.*?\*/|\
                  r'(?P<op>\+\+|==|!=|<=|>=|&&|\|\||[-+*/%(),=.?:<>!{}])', re.S)
 
 
-class Script:  # statements, `name = expr`, calls with positional and named args, `.` chains; function bodies skipped
+class Script:  # statements (one a line), `name = expr`, calls with positional and named args, `.` chains; function bodies skipped
     def __init__(s, path, env):
         s.dir, s.vars, s.t, s.i, pos = os.path.dirname(path), env, [], 0, 0
         b = open(path, 'rb').read()
@@ -296,7 +296,7 @@ class Script:  # statements, `name = expr`, calls with positional and named args
     def run(s):
         while s.i < len(s.t):
             k, v = s.peek(); lv = v.lower()
-            if k == 'nl' or lv in ('global', 'return'): s.i += 1
+            if k == 'nl' or lv in ('global', 'return'): s.i += 1; continue
             elif lv == 'function':
                 while s.peek()[1] not in ('{', None): s.i += 1
                 d = 0
@@ -307,6 +307,7 @@ class Script:  # statements, `name = expr`, calls with positional and named args
             else:
                 r = s.expr()
                 if isinstance(r, Clip): s.vars['last'] = r
+            if s.peek()[0] not in ('nl', None): raise SyntaxError('Script error: end of line expected')
         return s.vars.get('last')
 
     def expr(s):
