@@ -64,8 +64,7 @@ public class ConvertTests
 			Assert.Equal("272", form.Get<TextBox>("customResY").Text);
 			Assert.Equal(75, form.Get<TrackBar>("trimBar").Maximum);
 
-			Host.Run("ffmpeg", "-loglevel error -y -f lavfi -i testsrc=size=320x240:rate=120 -t 2 -pix_fmt yuv420p \"" + folder + "/fast.mp4\"");
-			Drop(form, Path.Combine(folder, "fast.mp4"));
+			Drop(form, Host.Clip(Path.Combine(folder, "fast.mp4"), 2, "320x240", false, 120));
 			Assert.Contains("~ 120 fps", form.Get<Label>("videoInfo").Text);
 			Assert.Equal(240, form.Get<TrackBar>("trimBar").Maximum);
 

@@ -135,10 +135,10 @@ static class Host
 	}
 
 	// A test clip made with ffmpeg: a moving test picture with a tone (or only the picture)
-	public static string Clip(string path, double seconds = 3, string size = "320x240", bool sound = true)
+	public static string Clip(string path, double seconds = 3, string size = "320x240", bool sound = true, int rate = 25)
 	{
 		string audio = sound ? " -f lavfi -i sine=frequency=440:sample_rate=44100 -c:a aac" : "";
-		Run("ffmpeg", "-loglevel error -y -f lavfi -i testsrc=size=" + size + ":rate=25" + audio + " -t " + seconds + " -pix_fmt yuv420p \"" + path + "\"");
+		Run("ffmpeg", "-loglevel error -y -f lavfi -i testsrc=size=" + size + ":rate=" + rate + audio + " -t " + seconds + " -pix_fmt yuv420p \"" + path + "\"");
 		return path;
 	}
 
