@@ -1,7 +1,7 @@
 namespace PSP.Properties
 {
 	/// <summary>
-	/// Holds no resources: the namespace exists because MainForm.4.cs has "using PSP.Properties;".
+	/// Holds no resources: the namespace exists because MainForm.StartAndDownload.cs has "using PSP.Properties;".
 	/// </summary>
 	internal static class Resources
 	{
