@@ -26,16 +26,13 @@ namespace PSP
 			
 			//Rate control
 			string rateControl, minVal, maxVal, quantizerProperties, qvalue, bitrateString;
-			int c1, c2;
 			
 			//-qscale
 			if (quantizerMinBox.SelectedIndex > 0 && crfBar.Value <= 0) {
 				
-				c1 = quantizerMinBox.SelectedIndex;
-				minVal = c1.ToString();
+				minVal = quantizerMinBox.SelectedIndex.ToString();
 				
-				c2 = quantizerMaxBox.SelectedIndex;
-				maxVal = c2.ToString();
+				maxVal = quantizerMaxBox.SelectedIndex.ToString();
 				
 				quantizerProperties = "";
 				
@@ -91,7 +88,6 @@ namespace PSP
 				aspString = "-aspect 16:9 ";
 			}
 			
-			partition = "";
 			partition =  " -partitions +parti8x8+parti4x4+partp8x8+partp4x4+partb8x8 -mbd 2 ";
 			
 			trellis = " -trellis " + trellisBar.Value.ToString() + " ";
@@ -531,8 +527,8 @@ namespace PSP
 		void DelayBarScroll(object sender, EventArgs e)
 		{
 			audio_converted = false;
-			decimal valueDelay = Convert.ToDecimal(delayBar.Value) + new decimal(0,0,0,false,2);
-			decimal delVal = valueDelay / (decimal) 100;
+			decimal valueDelay = Convert.ToDecimal(delayBar.Value) + 0.00M;
+			decimal delVal = valueDelay / 100;
 					
 			if (delayBar.Value == 2001) {
 				delayLabel.Text = "AUTO";
@@ -717,7 +713,7 @@ namespace PSP
 				int pad_t = 0; 
 				double checkTooSkinny;
 				try {
-					checkTooSkinny = (double) video_width / (double) video_height;
+					checkTooSkinny = (double) video_width / video_height;
 					if (checkTooSkinny > 2) { //Super skinny video frame (scope)
 						pad_y = 68;
 						pad_t = 26;
@@ -739,7 +735,7 @@ namespace PSP
 						Random rnd = new Random();
 						t = rnd.Next(0, trimBar.Maximum);
 						SetScreenshotMark(t);
-						double rnd_time = Convert.ToDouble((t / Convert.ToDouble(video_fps)));
+						double rnd_time = t / Convert.ToDouble(video_fps);
 						TimeSpan sec = TimeSpan.FromSeconds(rnd_time);
 						string secHold = sec.ToString();
 						if (secHold.Length > 12) {
@@ -957,7 +953,7 @@ namespace PSP
 		{
 			if (fontDialog1.ShowDialog() == DialogResult.OK) {
 				int fontsize = (int)Math.Round(fontDialog1.Font.Size);
-				string fontType = fontDialog1.Font.Name.ToString();
+				string fontType = fontDialog1.Font.Name;
 				fontBox.Text = fontType + ", Size: " + fontsize;
 			}
 		}

@@ -12,7 +12,6 @@ using Microsoft.VisualBasic;
 using Microsoft.DirectX.AudioVideoPlayback;
 public partial class MainForm : System.Windows.Forms.Form {
 	void CheckFileInformation(string source_fname) {
-		bool wait = true;
 		int vobduration = 0;
 		string duration2 = "";
 		string[] validMpeg = {
@@ -25,13 +24,11 @@ public partial class MainForm : System.Windows.Forms.Form {
 			".m2t",
 			".mpe"
 		};
-		startConvert(wait, "ffmpeg.exe -i \"" + source_fname + "\" 2> \"" + destination + "\\tools\\temp\\info.vc\"", destination + "\\tools\\ffmpeg");
+		startConvert(true, "ffmpeg.exe -i \"" + source_fname + "\" 2> \"" + destination + "\\tools\\temp\\info.vc\"", destination + "\\tools\\ffmpeg");
 		if (IntPtr.Size * 8 == 32) {
-			bool w = true;
-			startConvert(w, "mediainfo.exe \"" + source_fname + "\" >> \"" + destination + "\\tools\\temp\\info.vc\"", destination + "\\tools\\mediainfo\\32");
+			startConvert(true, "mediainfo.exe \"" + source_fname + "\" >> \"" + destination + "\\tools\\temp\\info.vc\"", destination + "\\tools\\mediainfo\\32");
 		} else {
-			bool w = true;
-			startConvert(w, "mediainfo.exe \"" + source_fname + "\" >> \"" + destination + "\\tools\\temp\\info.vc\"", destination + "\\tools\\mediainfo\\64");
+			startConvert(true, "mediainfo.exe \"" + source_fname + "\" >> \"" + destination + "\\tools\\temp\\info.vc\"", destination + "\\tools\\mediainfo\\64");
 		}
 		PSPVCLog("Gathering info from file...\r\n");
 		Thread.Sleep(100);
@@ -66,8 +63,7 @@ public partial class MainForm : System.Windows.Forms.Form {
 			} else {
 				PSPVCLog("Creating \"mpeg.avs\"... OK!\r\n");
 			}
-			bool w2 = true;
-			startConvert(w2, "ffmpeg.exe -i \"" + destination + "\\tools\\temp\\mpeg.avs\" 2> \"" + destination + "\\tools\\temp\\vob.vc\"", destination + "\\tools\\ffmpeg");
+			startConvert(true, "ffmpeg.exe -i \"" + destination + "\\tools\\temp\\mpeg.avs\" 2> \"" + destination + "\\tools\\temp\\vob.vc\"", destination + "\\tools\\ffmpeg");
 			Thread.Sleep(500);
 			string vobInfo = "";
 			if (File.Exists(destination + "\\tools\\temp\\vob.vc")) {
@@ -128,18 +124,18 @@ public partial class MainForm : System.Windows.Forms.Form {
 					video_width = int.Parse(dim[0].Groups[1].ToString());
 					video_height = int.Parse(dim[0].Groups[2].ToString());
 					Match delay = Regex.Match(fileInformation2, "(?<=Video delay)\\s+:\\s*.*?(?=\\r|\\n)");
-					videoDelay = Regex.Replace(delay.Value.ToString(), @"[^\d]", "").Trim();
+					videoDelay = Regex.Replace(delay.Value, @"[^\d]", "").Trim();
 					if (videoDelay.Length <= 0) videoDelay = "0";
-					this.videoDelay = (float.Parse(videoDelay) / 1000f).ToString().Replace(",", ".");
+					videoDelay = (float.Parse(videoDelay) / 1000f).ToString().Replace(",", ".");
 					if (resolutionBox.SelectedIndex == 0) autoRes(video_width, video_height, false);
 					Match bitrate = Regex.Match(fileInformation2, "(?<=bitrate: )\\d+ kb\\/s", RegexOptions.IgnoreCase);
-					string video_bitrate = bitrate.Value.ToString();
+					string video_bitrate = bitrate.Value;
 					Match videoinfo = Regex.Match(fileInformation2, @"(?<=Video: )[^,]+", RegexOptions.IgnoreCase);
-					string video_info = videoinfo.Value.ToString();
+					string video_info = videoinfo.Value;
 					Match fps = Regex.Match(fileInformation2, @"\d+(?:\.\d+)?\s*(?=tbr)", RegexOptions.IgnoreCase);
 					string fps2 = fps.Value.ToString().Trim();
 					Match video_map = Regex.Match(fileInformation2, @"(?<=Stream #)\d+\.\d+(?=: Video)", RegexOptions.IgnoreCase);
-					videoMap = video_map.Value.ToString();
+					videoMap = video_map.Value;
 					audio_maps = Regex.Matches(fileInformation2, @"(?<=Stream #)\d+\.\d+.*?:\s*Audio:.*?(?:Hz)?,\s*.*?(?=,)", RegexOptions.Multiline);
 					trackBox.Items.Clear();
 					audioInfo.Enabled = true;
@@ -319,8 +315,7 @@ public partial class MainForm : System.Windows.Forms.Form {
 		//use dgindex to create d2v-file!
 		Process[] ddg = Process.GetProcessesByName("dgindex");
 		if (ddg.Length > 0) ddg[0].CloseMainWindow();
-		bool wait = true;
-		startConvert(wait, "dgindex -IA=1 -FO=2 -OM=0 -AIF=[" + textBox1.Text + "] -OF=[" + filePath + "] -hide -exit", destination + "\\tools\\DGIndex");
+		startConvert(true, "dgindex -IA=1 -FO=2 -OM=0 -AIF=[" + textBox1.Text + "] -OF=[" + filePath + "] -hide -exit", destination + "\\tools\\DGIndex");
 	}
 	void deleteLogfiles() {
 		try {

@@ -22,13 +22,12 @@ namespace PSP
     
     void SetPreset(string PresetPath)
     {
-     XmlTextReader reader = null;
-     reader = new XmlTextReader(PresetPath);
+     XmlTextReader reader = new XmlTextReader(PresetPath);
      while (reader.Read()) {
           try
           {
           if (reader.NodeType == XmlNodeType.Element) {
-           string element = reader.LocalName.ToString();
+           string element = reader.LocalName;
            string value = reader.ReadString();
            switch(element) {
 
@@ -277,8 +276,7 @@ namespace PSP
        string getmhz = "";
        if (comboBox2.SelectedIndex == 0)
        {
-        string pos1 = trackBox.Text;
-        getmhz = Regex.Replace(pos1, @".*?(\d{4,6}).+", "$1").Trim();
+        getmhz = Regex.Replace(trackBox.Text, @".*?(\d{4,6}).+", "$1").Trim();
         try {
          int checkmhz = Convert.ToInt32(getmhz);
          if (checkmhz < 22050)
@@ -300,15 +298,13 @@ namespace PSP
         }
        }
        else {
-        int a = comboBox2.SelectedIndex;
-        getmhz = a.ToString();
+        getmhz = comboBox2.SelectedIndex.ToString();
        }
        xml = xml + "\t<mhz>" + getmhz + "</mhz>\r\n";
        string getch = "";
        if (comboBox3.SelectedIndex > 0)
        {
-        int e1 = comboBox3.SelectedIndex;
-        getch = e1.ToString();
+        getch = comboBox3.SelectedIndex.ToString();
        }
        else
         getch = Regex.Match(audioInfo.Text, "mono").Success ? "1" : "2";
@@ -317,8 +313,7 @@ namespace PSP
        string getfps = "";
        if (framerateBox.SelectedIndex > 0)
        {
-        int e1 = framerateBox.SelectedIndex;
-        getfps = e1.ToString();
+        getfps = framerateBox.SelectedIndex.ToString();
        }
        else if (framerateBox.SelectedIndex == 0)
         getfps = getFramerate().Substring((getFramerate()).Length - 1);
@@ -553,10 +548,10 @@ namespace PSP
      return;
     }
     if (Regex.Match(filesizeBox.Text, @"^\d+$").Success) {
-     int audio_bitrate = int.Parse(this.comboBox1.Text);
+     int audio_bitrate = int.Parse(comboBox1.Text);
      int audio_offset = audio_bitrate * (video_duration/8);
      audio_offset /= 1024;
-     int _offset = int.Parse(this.filesizeBox.Text) + audio_offset;
+     int _offset = int.Parse(filesizeBox.Text) + audio_offset;
      double total_bitrate = ((_offset * 1024) * 1024) / video_duration * 8 / 1000; 
      total_bitrate = (Math.Floor(total_bitrate - (total_bitrate * 0.2)));
      while(total_bitrate % 16 != 0)

@@ -160,12 +160,12 @@ namespace PSP
 					try {
 						videoEst = Convert.ToInt32(video_fps.ToString().Substring(0,2));
 					} catch {}
-					if (videoEst < 23) {fps = 15;}else{};
-					if (videoEst == 23) {fps = 24;}else{};
-					if (videoEst == 24) {fps = 24;}else{};
-					if (videoEst == 25) {fps = 25;}else{};
-					if (videoEst > 25 && videoEst < 55) {fps = 30;}else{};
-					if (videoEst >= 55) {fps = 60;}else{};
+					if (videoEst < 23) {fps = 15;}
+					if (videoEst == 23) {fps = 24;}
+					if (videoEst == 24) {fps = 24;}
+					if (videoEst == 25) {fps = 25;}
+					if (videoEst > 25 && videoEst < 55) {fps = 30;}
+					if (videoEst >= 55) {fps = 60;}
 				}
 			}
 			
@@ -227,7 +227,7 @@ namespace PSP
 							error_attempt++;
 							PSPVCLog(System.DateTime.Now.ToString() + " - Audio extraction failed! (Attempt " + error_attempt.ToString() + ") (" + trackBox.Text + ")\r\n");
 							audio_error++;
-							extractAudioFromVideo();;
+							extractAudioFromVideo();
 						} else {
 							FileInfo f = new FileInfo(destination+@"\tools\temp\tmp_audio.wav");
 							long s = f.Exists ? f.Length : 0;
@@ -237,7 +237,7 @@ namespace PSP
 								error_attempt++;
 								PSPVCLog(System.DateTime.Now.ToString() + " - Audio extraction failed! (Attempt " + error_attempt.ToString() + ") (" + trackBox.Text + ")\r\n");
 								audio_error++;
-								extractAudioFromVideo();;
+								extractAudioFromVideo();
 							}
 							else
 							{
@@ -279,8 +279,7 @@ namespace PSP
 					}
 					Thread.Sleep(800);
 					
-					bool window		= false;
-					startConvert(window, @"ffmpeg.exe " + ffmpeg_cmd + @" 2> """+destination+@"\tools\temp\pspvc.log""", destination + @"\tools\ffmpeg");
+					startConvert(false, @"ffmpeg.exe " + ffmpeg_cmd + @" 2> """+destination+@"\tools\temp\pspvc.log""", destination + @"\tools\ffmpeg");
 					Thread.Sleep(800);
 					logTimer.Enabled = true;
 					logTimer.Start();
@@ -303,8 +302,7 @@ namespace PSP
 							video.CurrentPosition = 0;
 						} catch {}
 						
-						bool window		= false;
-						startConvert(window, @"ffmpeg.exe " + ffmpeg_cmd + @" 2> """+destination+@"\tools\temp\pspvc.log""", destination + @"\tools\ffmpeg");
+						startConvert(false, @"ffmpeg.exe " + ffmpeg_cmd + @" 2> """+destination+@"\tools\temp\pspvc.log""", destination + @"\tools\ffmpeg");
 						Thread.Sleep(800);
 						logTimer.Enabled = true;
 						logTimer.Start();
@@ -567,8 +565,7 @@ namespace PSP
 				{
 					join = folderPath.Text + @"\" + titleBox.Text + ".mp4";
 				}
-				bool window		= true;
-				startConvert(window, @"ffmpeg.exe -y -threads " + threads.Value.ToString() + @" -vcodec copy -i """ + destination + @"\tools\temp\tmp_video.mp4"" " + trimmedFile + @" -acodec copy -i """ + destination + @"\tools\temp\tmp_audio.m4a"" -metadata comment=""Converted with PSPVC - http://pspvc.example"" """ + join + @""" 2> """+destination+@"\tools\temp\pspvc.log""", destination + @"\tools\ffmpeg");
+				startConvert(true, @"ffmpeg.exe -y -threads " + threads.Value.ToString() + @" -vcodec copy -i """ + destination + @"\tools\temp\tmp_video.mp4"" " + trimmedFile + @" -acodec copy -i """ + destination + @"\tools\temp\tmp_audio.m4a"" -metadata comment=""Converted with PSPVC - http://pspvc.example"" """ + join + @""" 2> """+destination+@"\tools\temp\pspvc.log""", destination + @"\tools\ffmpeg");
 				Thread.Sleep(800);
 				if (!System.IO.File.Exists(join))
 				{
@@ -629,19 +626,17 @@ namespace PSP
 					{
 						if (part == 0)
 						{
-							files_data = files_data + "-add \"" + destination + @"\tools\temp\part_" + part.ToString() + ".mp4\" ";;
+							files_data = files_data + "-add \"" + destination + @"\tools\temp\part_" + part.ToString() + ".mp4\" ";
 						} else {
-							files_data = files_data + "-cat \"" + destination + @"\tools\temp\part_" + part.ToString() + ".mp4\" ";;
+							files_data = files_data + "-cat \"" + destination + @"\tools\temp\part_" + part.ToString() + ".mp4\" ";
 						}
 					}
 					jobBox.SelectedIndex = 0;
 					notifyIcon1.Text = "Joining files...";
 					PSPVCLog("Joining files...\r\n");
-					bool window = true;
-					startConvert(window, @"mp4box.exe " + files_data.Trim() + @" -keepsys -latm -new """ + destination + @"\tools\temp\final.mp4""", destination + @"\tools\mp4box");
+					startConvert(true, @"mp4box.exe " + files_data.Trim() + @" -keepsys -latm -new """ + destination + @"\tools\temp\final.mp4""", destination + @"\tools\mp4box");
 					Thread.Sleep(800);
-					bool window2 = true;
-					startConvert(window2, @"ffmpeg.exe -y -i """ + destination + @"\tools\temp\final.mp4"" -vcodec copy -acodec copy -threads " + threads.Value.ToString() + @" """ + folderPath.Text + @"\" + titleBox.Text + @".mp4""", destination + @"\tools\ffmpeg");
+					startConvert(true, @"ffmpeg.exe -y -i """ + destination + @"\tools\temp\final.mp4"" -vcodec copy -acodec copy -threads " + threads.Value.ToString() + @" """ + folderPath.Text + @"\" + titleBox.Text + @".mp4""", destination + @"\tools\ffmpeg");
 					Thread.Sleep(800);
 					if (!System.IO.File.Exists(folderPath.Text + @"\" + titleBox.Text + ".mp4"))
 					{

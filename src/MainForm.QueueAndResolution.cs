@@ -32,8 +32,8 @@ namespace PSP
 			split = temp.Split(delimiter);
 			
 			// Load up job
-			textBox1.Text = split[0].ToString();
-			titleBox.Text = split[1].ToString();
+			textBox1.Text = split[0];
+			titleBox.Text = split[1];
 			System.Threading.Thread.Sleep(250);
 			
 			newJobSelected = true;
@@ -317,7 +317,7 @@ namespace PSP
 				{
 					Match match = Regex.Match(element, @"(?<=\|)[^\|]+(?=\|)");
 					
-					jobBox.Items.Add(upd + ") " + match.Value.ToString());
+					jobBox.Items.Add(upd + ") " + match.Value);
 					upd++;
 				}
 				
@@ -766,7 +766,7 @@ namespace PSP
 									"<force>"+forceBox.Checked+"</force>\r\n"+
 									"\r\n</settings>";
 	
-				String filename = saveFileDialog1.FileName.ToString();
+				String filename = saveFileDialog1.FileName;
 				
 				StreamWriter xmlsave = new System.IO.StreamWriter(filename, false, System.Text.Encoding.UTF8);
 				xmlsave.Write(options);

@@ -93,7 +93,7 @@ namespace PSP
 					case "wavpack" : acodec = "wav"; break;
 				}
 				
-				repairedFile = destination.ToString() + "\\tools\\temp\\" + "rep_audio." + acodec;
+				repairedFile = destination + "\\tools\\temp\\" + "rep_audio." + acodec;
 				
 				ffmpeg_cmd = "-y -vn -i \"" + textBox1.Text + "\" -acodec copy " + map_audio + " -threads 8 " + "\"" + repairedFile + "\"";
 				startConvert(true,"ffmpeg.exe " + ffmpeg_cmd, destination + @"\tools\ffmpeg");
@@ -630,7 +630,7 @@ namespace PSP
 			
 			// Check if current version is server
 			System.Diagnostics.Process[] workaround = System.Diagnostics.Process.GetProcessesByName("PSPVC (Server)");
-			query_path = destination.ToString() + "\\tools\\server_request.txt";
+			query_path = destination + "\\tools\\server_request.txt";
 			
 			// Check if server is running
 			if (workaround.Length >= 1 && File.Exists(query_path))
@@ -660,7 +660,7 @@ namespace PSP
 			
 			foreach (string file2 in dir)
 			{ string file3 = Path.GetFileName(file2); //autoselect  preset
-				presetBox.Items.Add(Path.GetFileName(file3).Substring(0,file3.Length-4));
+				presetBox.Items.Add(file3.Substring(0,file3.Length-4));
 				if (file3 == "PSPVC - Default Configuration.xml")
 				{ presetBox.SelectedIndex = i; }
 				

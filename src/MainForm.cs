@@ -149,7 +149,7 @@ namespace PSP
             fs = null;
             Match m = Regex.Match(str, @"(?<=Instructions sets)\s+([^\r\n]+)");
             str = null;
-            string sse = Regex.Replace(m.Value.ToString().Trim(), @"\s+", "");
+            string sse = Regex.Replace(m.Value.Trim(), @"\s+", "");
             string[] array = sse.Split(',');
             Array.Reverse(array);
             foreach (string i in array)
@@ -194,9 +194,9 @@ namespace PSP
                 RegistryKey rk = Registry.LocalMachine;
                 rk = rk.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
                 object val = rk.GetValue("CurrentBuild");
-                int tst = Int32.Parse(val.ToString());
+                int build = Int32.Parse(val.ToString());
                 if (majo == 6 && mino == 1 
-                    && Int32.Parse(val.ToString()) < 7600)
+                    && build < 7600)
                 {
                     PSPVCLog("Your Windows 7 build ("+val.ToString()+") is old, please update to the most recent build if you're having problems!\r\n");
                 }
@@ -293,7 +293,7 @@ namespace PSP
             #endregion
             try
             {
-                if (curr_version != versionList[0].InnerText.ToString() && MessageBox.Show(
+                if (curr_version != versionList[0].InnerText && MessageBox.Show(
                     languageMsg("splash_new").Replace("[new]", versionList[0].InnerText),
                     "PSPVC Update!", MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
@@ -486,7 +486,7 @@ namespace PSP
         void textBox1_DragDrop(object sender, DragEventArgs e)
         {
             string[] droppedFiles = (string[])e.Data.GetData(DataFormats.FileDrop, false);
-            string file = droppedFiles[0].ToString();
+            string file = droppedFiles[0];
             Form1 frm = new Form1();
             frm.label1.Text = languageMsg("splash_analyze").Replace("[current]", "1");
             frm.label1.Text = frm.label1.Text.Replace("[total]", "1");
