@@ -15,19 +15,19 @@ namespace PSP
 
 		public void CLIargs()
 		{
-			if (debug.Length <= 2)
+			if (commandLine.Length <= 2)
 				return;
 			try
 			{
-				int MaxDebug = debug.Length;
+				int argCount = commandLine.Length;
 				bool startExplicit = false;
 				bool jobExplicit = false;
-				if (MaxDebug > 1) //This must nitpick for valid commandline arguments
-					for (int i = 1; i < MaxDebug; i += 2)
+				if (argCount > 1) //This must nitpick for valid commandline arguments
+					for (int i = 1; i < argCount; i += 2)
 					{
 						// Read the argument, and the next value as the one used.
-						string arg_name = debug[i];
-						string arg_value = debug[i + 1];
+						string arg_name = commandLine[i];
+						string arg_value = commandLine[i + 1];
 
 						string arg = arg_name.Trim('-');
 						string val = arg_value.Trim();

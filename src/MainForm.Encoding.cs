@@ -14,7 +14,7 @@ namespace PSP
 	{
 		
 		//Encoding settings
-		private void megatest (bool preview, int pass) {
+		private void encodingSettings (bool preview, int pass) {
 			
 			
 			//Trim info
@@ -25,7 +25,7 @@ namespace PSP
 			}
 			
 			//Rate control
-			string rateControl, minVal, maxVal, quantizerProperties, qvalue, bitrateString;
+			string rateControl, minVal, maxVal, quantizerProperties, sizeOption, bitrateString;
 			
 			//-qscale
 			if (quantizerMinBox.SelectedIndex > 0 && crfBar.Value <= 0) {
@@ -67,15 +67,15 @@ namespace PSP
 			}
 			
 			//Custom resolution
-			qvalue = "";
+			sizeOption = "";
 			if (customResX.Text.Length > 0 && customResY.Text.Length > 0) {
-				qvalue = " -s " + customResX.Text + "x" + customResY.Text + " ";
+				sizeOption = " -s " + customResX.Text + "x" + customResY.Text + " ";
 			} else {
-				qvalue = " -s " + resolutionBox.Text.Substring(0,7) + " ";
+				sizeOption = " -s " + resolutionBox.Text.Substring(0,7) + " ";
 			}
 
 			//Motion estimation
-			string cmp, aspString, partition, trellis, motion, bframes, subq, search, preset2, levels;
+			string cmp, aspString, partition, trellis, motion, bframes, subq, search, qualityFlags, levels;
 			
 			cmp = " -cmp +" + cmpBox.Text + " ";
 			
@@ -154,11 +154,11 @@ namespace PSP
 			
 			
 			//Quality flags
-			preset2 = " -flags +loop -deblockalpha 0 -deblockbeta 0 -directpred auto ";
+			qualityFlags = " -flags +loop -deblockalpha 0 -deblockbeta 0 -directpred auto ";
 			if (deviceBox.SelectedIndex == 0 || deviceBox.SelectedIndex == 2) {
-				preset2 += " -flags2 +wpred+fastpskip+mbtree ";
+				qualityFlags += " -flags2 +wpred+fastpskip+mbtree ";
 			} else {
-				preset2 += " -flags2 +wpred+mixed_refs+dct8x8+fastpskip+mbtree ";
+				qualityFlags += " -flags2 +wpred+mixed_refs+dct8x8+fastpskip+mbtree ";
 			}
 			//Motion search range setting 
 			search = rangeBar.Value.ToString();
@@ -186,9 +186,9 @@ namespace PSP
 			//Video settings
 			string preset = "";
 			if (codecBox.Checked == false) { //mpeg4
-				preset = " -vcodec mpeg4 " + qvalue + rateControl + " -r " + framerate + " -f mp4 -level 21 " + cmp + partition + " " + preset2 + bframes + motion + subq + trellis + " -b_strategy 1 -bidir_refine 1 -coder " + entropy + " -me_range " + search + " -refs 2 -g 300 -keyint_min " + keyint_min + " -sc_threshold 40 -i_qfactor 0.71 -qcomp 0.6 " + quantizerProperties + " -qdiff 4 ";
+				preset = " -vcodec mpeg4 " + sizeOption + rateControl + " -r " + framerate + " -f mp4 -level 21 " + cmp + partition + " " + qualityFlags + bframes + motion + subq + trellis + " -b_strategy 1 -bidir_refine 1 -coder " + entropy + " -me_range " + search + " -refs 2 -g 300 -keyint_min " + keyint_min + " -sc_threshold 40 -i_qfactor 0.71 -qcomp 0.6 " + quantizerProperties + " -qdiff 4 ";
 			} else { //libx264
-				preset = " -vcodec libx264 " + qvalue + rateControl + " -r " + framerate + cmp + partition + " " + preset2 + bframes + motion + subq + trellis + " -b_strategy 1 -bidir_refine 1 -coder " + entropy + " -me_range " + search + " -refs 2 -g 300 -keyint_min " + keyint_min + " -sc_threshold 40 -i_qfactor 0.71  -qcomp 0.6 " + quantizerProperties + " -qdiff 4 " + levels + " " ;
+				preset = " -vcodec libx264 " + sizeOption + rateControl + " -r " + framerate + cmp + partition + " " + qualityFlags + bframes + motion + subq + trellis + " -b_strategy 1 -bidir_refine 1 -coder " + entropy + " -me_range " + search + " -refs 2 -g 300 -keyint_min " + keyint_min + " -sc_threshold 40 -i_qfactor 0.71  -qcomp 0.6 " + quantizerProperties + " -qdiff 4 " + levels + " " ;
 			}
 
 			//Thread settings
@@ -340,38 +340,38 @@ namespace PSP
 				}
 				
 				//Delay & volume change
-				string fn = "";
+				string script = "";
 				if ((delayBar.Value != 0 && delayBar.Value != 2001) || (trackBar1.Value == 1001) || trackBox.Text == "No Audio" || audio_error == 0 || videoDelay != "0") {
-					fn = "import(\"" + destination + @"\tools\plugins\functions.avs" + "\")\r\n";
+					script = "import(\"" + destination + @"\tools\plugins\functions.avs" + "\")\r\n";
 					
-					fn += "video = BlankClip()\r\n";
+					script += "video = BlankClip()\r\n";
 					
 					if (trackBox.Text == "No Audio") {
-						fn = "video = DirectShowSource(\"" + textBox1.Text + "\")\r\n";
-						fn += "audio = Tone(Framecount(video) / Framerate(video), 440, 22050, 1, \"silence\", 0)\r\n";
+						script = "video = DirectShowSource(\"" + textBox1.Text + "\")\r\n";
+						script += "audio = Tone(Framecount(video) / Framerate(video), 440, 22050, 1, \"silence\", 0)\r\n";
 					} else {
-						fn += "audio = WAVSource(\"" + destination + "\\tools\\temp\\tmp_audio.wav\")\r\n";
-						fn += "audio = DownMixAudio(audio)\r\n";
+						script += "audio = WAVSource(\"" + destination + "\\tools\\temp\\tmp_audio.wav\")\r\n";
+						script += "audio = DownMixAudio(audio)\r\n";
 					}
 					
-					fn += "AudioDub(video, audio)\r\n";
+					script += "AudioDub(video, audio)\r\n";
 					
 					//Normal delay
 					if (delayBar.Value != 0 && delayBar.Value != 2001) {
-						fn += "DelayAudio(" + delayLabel.Text + ")\r\n";
+						script += "DelayAudio(" + delayLabel.Text + ")\r\n";
 						//AutoDelay
 					} else if (delayBar.Value == 2001 && videoDelay != "0") {
-						fn += "DelayAudio(" + videoDelay + ")\r\n";
+						script += "DelayAudio(" + videoDelay + ")\r\n";
 					} 
 					//Normalize
 					if (trackBar1.Value == 1001) {
-						fn += "Normalize()\r\n";
+						script += "Normalize()\r\n";
 					}
 				}
 				
 				// Write avisynth script
 				StreamWriter avswrite = new StreamWriter(destination + @"\tools\temp\audio.avs", false, Encoding.Default);
-				avswrite.WriteLine(fn.Trim());
+				avswrite.WriteLine(script.Trim());
 				avswrite.Close();
 
 				//Generate encoding string for ffmpeg
@@ -385,8 +385,8 @@ namespace PSP
 				if (comboBox2.SelectedIndex == 0) {
 					samplerate = Regex.Replace(trackBox.Text, @".*?(\d{4,6}).+", "$1").Trim();
 					try {
-						int i2 = Convert.ToInt32(samplerate);
-						if (i2 < 22050) {
+						int rate = Convert.ToInt32(samplerate);
+						if (rate < 22050) {
 							samplerate = "22050";
 						} else {
 							switch (samplerate) {
@@ -703,8 +703,8 @@ namespace PSP
 			} else {
 				picname = titleBox.Text + ".jpg";
 				try {
-					FileInfo piccycle = new FileInfo(folderPath.Text + "\\" + picname);
-					piccycle.Delete();
+					FileInfo oldPic = new FileInfo(folderPath.Text + "\\" + picname);
+					oldPic.Delete();
 				} catch {}
 				
 				
@@ -797,15 +797,15 @@ namespace PSP
 		void PicTimerTick(object sender, EventArgs e)
 		{
 			try {
-				FileInfo fipic = new FileInfo(outputFolder + "\\" + picname);
-				if (fipic.Exists) {
-					Image fulpic = new Bitmap(outputFolder + "\\" + picname);
-					Bitmap tempPic = new Bitmap(fulpic, 38, 28);
+				FileInfo pic = new FileInfo(outputFolder + "\\" + picname);
+				if (pic.Exists) {
+					Image fullPic = new Bitmap(outputFolder + "\\" + picname);
+					Bitmap tempPic = new Bitmap(fullPic, 38, 28);
 					screenshotPic.Image = tempPic;
 					picTimer.Enabled = false;
 					picTimer.Stop();
-					fulpic.Dispose();
-					fulpic = null;
+					fullPic.Dispose();
+					fullPic = null;
 					progressText.Text = "» Status: " + languageMsg("icon_gen");
 					screenshotPic.Visible = true;
 					screenshotPic.BringToFront();

@@ -13,7 +13,7 @@ using Microsoft.DirectX.AudioVideoPlayback;
 public partial class MainForm : System.Windows.Forms.Form {
 	void CheckFileInformation(string source_fname) {
 		int vobduration = 0;
-		string duration2 = "";
+		string durationText = "";
 		string[] validMpeg = {
 			".vob",
 			".m2p",
@@ -78,30 +78,30 @@ public partial class MainForm : System.Windows.Forms.Form {
 			} else {
 				PSPVCLog("Error! Couldn't read info from vob.vc!\r\n");
 			}
-			MatchCollection d3 = Regex.Matches(vobInfo, @"Duration: (\d+):(\d+):(\d+)", RegexOptions.Multiline);
-			if (d3.Count > 0) {
-				int hours3 = int.Parse(d3[0].Groups[1].ToString()) * 60 * 60;
-				int minutes3 = int.Parse(d3[0].Groups[2].ToString()) * 60;
-				int seconds3 = int.Parse(d3[0].Groups[3].ToString());
-				duration2 = d3[0].Groups[1].ToString() + ":" + d3[0].Groups[2].ToString() + ":" + d3[0].Groups[3].ToString();
-				vobduration = hours3 + minutes3 + seconds3;
+			MatchCollection vobTime = Regex.Matches(vobInfo, @"Duration: (\d+):(\d+):(\d+)", RegexOptions.Multiline);
+			if (vobTime.Count > 0) {
+				int vobHours = int.Parse(vobTime[0].Groups[1].ToString()) * 60 * 60;
+				int vobMinutes = int.Parse(vobTime[0].Groups[2].ToString()) * 60;
+				int vobSeconds = int.Parse(vobTime[0].Groups[3].ToString());
+				durationText = vobTime[0].Groups[1].ToString() + ":" + vobTime[0].Groups[2].ToString() + ":" + vobTime[0].Groups[3].ToString();
+				vobduration = vobHours + vobMinutes + vobSeconds;
 			}
-			d3 = null;
+			vobTime = null;
 			try {
 				File.Delete(destination + "\\tools\\temp\\vob.vc");
 			} catch {}
 		}
 		//file duration check! 
-		string fileInformation = destination + "\\tools\\temp\\info.vc";
-		FileInfo fi = new FileInfo(fileInformation);
+		string infoFile = destination + "\\tools\\temp\\info.vc";
+		FileInfo fi = new FileInfo(infoFile);
 		if (fi.Exists) {
 			try {
-				FileStream fs = new FileStream(fileInformation, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+				FileStream fs = new FileStream(infoFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				StreamReader sr = new StreamReader(fs);
-				string fileInformation2 = sr.ReadToEnd();
+				string fileInformation = sr.ReadToEnd();
 				sr.Close();
 				fs.Close();
-				MatchCollection d = Regex.Matches(fileInformation2, @"Duration: (\d+):(\d+):(\d+)", RegexOptions.Multiline);
+				MatchCollection d = Regex.Matches(fileInformation, @"Duration: (\d+):(\d+):(\d+)", RegexOptions.Multiline);
 				int hours = int.Parse(d[0].Groups[1].ToString()) * 60 * 60;
 				int minutes = int.Parse(d[0].Groups[2].ToString()) * 60;
 				int seconds = int.Parse(d[0].Groups[3].ToString());
@@ -115,34 +115,34 @@ public partial class MainForm : System.Windows.Forms.Form {
 					duration = vobduration;
 				} else {
 					full_duration = duration;
-					duration2 = d[0].Groups[1].ToString() + ":" + d[0].Groups[2].ToString() + ":" + d[0].Groups[3].ToString();
+					durationText = d[0].Groups[1].ToString() + ":" + d[0].Groups[2].ToString() + ":" + d[0].Groups[3].ToString();
 				}
 				//check for video stream!
-				if (Regex.Match(fileInformation2, @": Video:", RegexOptions.Multiline).Success) {
+				if (Regex.Match(fileInformation, @": Video:", RegexOptions.Multiline).Success) {
 					//find video dimensions
-					MatchCollection dim = Regex.Matches(fileInformation2, @"(\d+)x(\d+)\s*(\[|,)", RegexOptions.Multiline);
+					MatchCollection dim = Regex.Matches(fileInformation, @"(\d+)x(\d+)\s*(\[|,)", RegexOptions.Multiline);
 					video_width = int.Parse(dim[0].Groups[1].ToString());
 					video_height = int.Parse(dim[0].Groups[2].ToString());
-					Match delay = Regex.Match(fileInformation2, "(?<=Video delay)\\s+:\\s*.*?(?=\\r|\\n)");
+					Match delay = Regex.Match(fileInformation, "(?<=Video delay)\\s+:\\s*.*?(?=\\r|\\n)");
 					videoDelay = Regex.Replace(delay.Value, @"[^\d]", "").Trim();
 					if (videoDelay.Length <= 0) videoDelay = "0";
 					videoDelay = (float.Parse(videoDelay) / 1000f).ToString().Replace(",", ".");
 					if (resolutionBox.SelectedIndex == 0) autoRes(video_width, video_height, false);
-					Match bitrate = Regex.Match(fileInformation2, "(?<=bitrate: )\\d+ kb\\/s", RegexOptions.IgnoreCase);
+					Match bitrate = Regex.Match(fileInformation, "(?<=bitrate: )\\d+ kb\\/s", RegexOptions.IgnoreCase);
 					string video_bitrate = bitrate.Value;
-					Match videoinfo = Regex.Match(fileInformation2, @"(?<=Video: )[^,]+", RegexOptions.IgnoreCase);
+					Match videoinfo = Regex.Match(fileInformation, @"(?<=Video: )[^,]+", RegexOptions.IgnoreCase);
 					string video_info = videoinfo.Value;
-					Match fps = Regex.Match(fileInformation2, @"\d+(?:\.\d+)?\s*(?=tbr)", RegexOptions.IgnoreCase);
-					string fps2 = fps.Value.ToString().Trim();
-					Match video_map = Regex.Match(fileInformation2, @"(?<=Stream #)\d+\.\d+(?=: Video)", RegexOptions.IgnoreCase);
+					Match fps = Regex.Match(fileInformation, @"\d+(?:\.\d+)?\s*(?=tbr)", RegexOptions.IgnoreCase);
+					string fpsText = fps.Value.Trim();
+					Match video_map = Regex.Match(fileInformation, @"(?<=Stream #)\d+\.\d+(?=: Video)", RegexOptions.IgnoreCase);
 					videoMap = video_map.Value;
-					audio_maps = Regex.Matches(fileInformation2, @"(?<=Stream #)\d+\.\d+.*?:\s*Audio:.*?(?:Hz)?,\s*.*?(?=,)", RegexOptions.Multiline);
+					audio_maps = Regex.Matches(fileInformation, @"(?<=Stream #)\d+\.\d+.*?:\s*Audio:.*?(?:Hz)?,\s*.*?(?=,)", RegexOptions.Multiline);
 					trackBox.Items.Clear();
 					audioInfo.Enabled = true;
 					videoInfo.Enabled = true;
-					Match audio_info = Regex.Match(fileInformation2, @"(?<=Audio: )[^\r\n]+", RegexOptions.IgnoreCase);
-					string audio_info2 = audio_info.Value.ToString();
-					audio_info2 = audio_info2.Replace(",", " ~");
+					Match audioinfo = Regex.Match(fileInformation, @"(?<=Audio: )[^\r\n]+", RegexOptions.IgnoreCase);
+					string audio_info = audioinfo.Value;
+					audio_info = audio_info.Replace(",", " ~");
 					enableAll(true);
 					noAudio = false;
 					if (audio_maps.Count > 0) {
@@ -158,7 +158,7 @@ public partial class MainForm : System.Windows.Forms.Form {
 							trackBox.SelectedIndex = 0;
 						}
 					} else {
-						audio_info2 = "no audio found";
+						audio_info = "no audio found";
 						trackBox.Items.Add("No Audio");
 						trackBox.SelectedIndex = 0;
 						comboBox1.SelectedIndex = 0;
@@ -171,16 +171,16 @@ public partial class MainForm : System.Windows.Forms.Form {
 					subBox.Items.Clear();
 					subBox.Update();
 					if (textBox1.Text.ToLower().EndsWith(".mkv") || textBox1.Text.ToLower().EndsWith(".ogm")) {
-						MatchCollection subtitles = Regex.Matches(fileInformation2, @"(?<=Stream #)(\d+\.\d+).*?:\s*(?=Subtitle:)", RegexOptions.Multiline);
+						MatchCollection subtitles = Regex.Matches(fileInformation, @"(?<=Stream #)(\d+\.\d+).*?:\s*(?=Subtitle:)", RegexOptions.Multiline);
 						// now remove junk and sort subs
-						fileInformation2 = Regex.Replace(fileInformation2, @"^FF.*?(?=Text)", "", RegexOptions.Singleline);
-						fileInformation2 = Regex.Replace(fileInformation2, @"(Text(\s+#\d+)?\r\n)", @"|$1");
-						fileInformation2 = Regex.Replace(fileInformation2, @"(\r\n){2,}", @"|" + "\r\n");
-						MatchCollection subtitles2 = Regex.Matches(fileInformation2, @"\|Text.+?\|\r\n", RegexOptions.Singleline);
-						if (subtitles2.Count > 0 && subtitles.Count > 0 && subtitles.Count == subtitles2.Count) {
+						fileInformation = Regex.Replace(fileInformation, @"^FF.*?(?=Text)", "", RegexOptions.Singleline);
+						fileInformation = Regex.Replace(fileInformation, @"(Text(\s+#\d+)?\r\n)", @"|$1");
+						fileInformation = Regex.Replace(fileInformation, @"(\r\n){2,}", @"|" + "\r\n");
+						MatchCollection subtitleInfo = Regex.Matches(fileInformation, @"\|Text.+?\|\r\n", RegexOptions.Singleline);
+						if (subtitleInfo.Count > 0 && subtitles.Count > 0 && subtitles.Count == subtitleInfo.Count) {
 							subBox.Items.Add("- Select Subtitle -");
-							int nr2 = trackBox.Items.Count + 1;
-							if (textBox1.Text.ToLower().EndsWith(".mkv")) nr2++; //more than one stream in mkv
+							int streamNr = trackBox.Items.Count + 1;
+							if (textBox1.Text.ToLower().EndsWith(".mkv")) streamNr++; //more than one stream in mkv
 							int loadNr = 0;
 							bool selected = false;
 							int s_idx = 0;
@@ -188,11 +188,11 @@ public partial class MainForm : System.Windows.Forms.Form {
 							int s_ass = 0;
 							for (int s = 0; s < subtitles.Count; s++) {
 								//reformat information
-								string sTemp = subtitles2[s].Value.Replace("\r\n", " ").ToLower();
+								string sTemp = subtitleInfo[s].Value.Replace("\r\n", " ").ToLower();
 								if (Regex.Match(sTemp, @"language").Success) sTemp = sTemp.Replace(@"title ", "");
 								if (!Regex.Match(sTemp, @"title").Success && !Regex.Match(sTemp, @"language").Success) sTemp = Regex.Replace(sTemp, @"\\|$", @"  language : No Info|");
 								if (Regex.Match(sTemp, @"format\s+: (vobsub|dvdsub|subrip|utf-?8|ssa|ass|sub|txt)").Success) {
-									string spull = Regex.Replace(sTemp, @".*?format\s+: (vobsub|dvdsub|subrip|utf-?8|ssa|ass|sub|txt).*?(language|title)\s+: ([^|]+).*?$", nr2 + ") $3 - *.$1");
+									string spull = Regex.Replace(sTemp, @".*?format\s+: (vobsub|dvdsub|subrip|utf-?8|ssa|ass|sub|txt).*?(language|title)\s+: ([^|]+).*?$", streamNr + ") $3 - *.$1");
 									spull = spull.Replace("utf8", "srt");
 									spull = spull.Replace("utf-8", "srt");
 									spull = spull.Replace("subrip", "srt");
@@ -212,7 +212,7 @@ public partial class MainForm : System.Windows.Forms.Form {
 										}
 									}
 								}
-								nr2++;
+								streamNr++;
 							}
 							if (selected) {
 								if (s_ass > 0) {
@@ -231,19 +231,19 @@ public partial class MainForm : System.Windows.Forms.Form {
 							subtitleButton.Enabled = true;
 						}
 						subtitles = null;
-						subtitles2 = null;
+						subtitleInfo = null;
 					}
 					//bitrate and misc, print final information of streams
-					string fps3 = Regex.Replace(fps2.ToString(), @"[^\d.]", "");
-					fps3 = fps3.PadLeft(1, '0');
-					video_fps = decimal.Parse(fps3, System.Globalization.CultureInfo.InvariantCulture);
+					string fpsNumber = Regex.Replace(fpsText, @"[^\d.]", "");
+					fpsNumber = fpsNumber.PadLeft(1, '0');
+					video_fps = decimal.Parse(fpsNumber, System.Globalization.CultureInfo.InvariantCulture);
 					try {
 						//fps -> keyframe stuff
 						trimBar.Maximum = Convert.ToInt32(duration * video_fps);
 					} catch {}
-					videoInfo.Text = "Video: " + video_info + " ~ " + video_width + "x" + video_height + " ~ " + video_bitrate + " ~ " + duration2 + " ~ " + video_fps.ToString().Replace(",", ".") + " fps";
+					videoInfo.Text = "Video: " + video_info + " ~ " + video_width + "x" + video_height + " ~ " + video_bitrate + " ~ " + durationText + " ~ " + video_fps.ToString().Replace(",", ".") + " fps";
 					audioOnly.Enabled = true;
-					audioInfo.Text = "Audio: " + audio_info2;
+					audioInfo.Text = "Audio: " + audio_info;
 					PSPVCLog("Video-stream found\r\n");
 				} else {
 					videoInfo.Text = "Video: no stream found";
@@ -313,18 +313,18 @@ public partial class MainForm : System.Windows.Forms.Form {
 	//GENERATE D2V
 	void generateD2VFile(string filePath) {
 		//use dgindex to create d2v-file!
-		Process[] ddg = Process.GetProcessesByName("dgindex");
-		if (ddg.Length > 0) ddg[0].CloseMainWindow();
+		Process[] dgindex = Process.GetProcessesByName("dgindex");
+		if (dgindex.Length > 0) dgindex[0].CloseMainWindow();
 		startConvert(true, "dgindex -IA=1 -FO=2 -OM=0 -AIF=[" + textBox1.Text + "] -OF=[" + filePath + "] -hide -exit", destination + "\\tools\\DGIndex");
 	}
 	void deleteLogfiles() {
 		try {
-			FileInfo fi2 = new FileInfo(destination + "\\tools\\temp\\pspvc.log");
-			FileInfo fi3 = new FileInfo(destination + "\\tools\\temp\\info.vc");
-			FileInfo fi4 = new FileInfo(destination + "\\tools\\temp\\encode.avs");
-			fi2.Delete();
-			fi3.Delete();
-			fi4.Delete();
+			FileInfo log = new FileInfo(destination + "\\tools\\temp\\pspvc.log");
+			FileInfo info = new FileInfo(destination + "\\tools\\temp\\info.vc");
+			FileInfo encodeScript = new FileInfo(destination + "\\tools\\temp\\encode.avs");
+			log.Delete();
+			info.Delete();
+			encodeScript.Delete();
 		}
 		catch {}
 	}

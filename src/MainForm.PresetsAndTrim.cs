@@ -243,8 +243,8 @@ namespace PSP
      if (colorDialog1.ShowDialog() == DialogResult.OK)
       {
        int argb = colorDialog1.Color.ToArgb();
-       string myHtml = System.Drawing.ColorTranslator.ToHtml(Color.FromArgb(argb));
-       padHexBox.Text = myHtml;
+       string html = System.Drawing.ColorTranslator.ToHtml(Color.FromArgb(argb));
+       padHexBox.Text = html;
        padColBox.BackColor = Color.FromArgb(argb);
       }
     }
@@ -326,9 +326,9 @@ namespace PSP
      xml = xml + "\t<res>" + getres + "</res>\r\n";
      xml = xml + "\t<codec>" + codecBox.Checked.ToString() + "</codec>\r\n";
      xml += "</join_settings>\r\n";
-     StreamWriter reader = new StreamWriter(destination + "\\tools\\temp\\join.xml", false, System.Text.Encoding.GetEncoding("UTF-8"));
-     reader.Write(xml);
-     reader.Close();
+     StreamWriter writer = new StreamWriter(destination + "\\tools\\temp\\join.xml", false, System.Text.Encoding.GetEncoding("UTF-8"));
+     writer.Write(xml);
+     writer.Close();
     }
   }
    #endregion
@@ -451,10 +451,10 @@ namespace PSP
     path = destination + "\\" + file;
    else
     path = outputFolder + "\\" + name;
-   string psp2 = psp + file;
-   string psp2Thumb = Regex.Replace(psp2, "mp4$", "jpg");
+   string target = psp + file;
+   string targetThumb = Regex.Replace(target, "mp4$", "jpg");
    string pathThumb = Regex.Replace(path, "mp4$", "jpg");
-   if (File.Exists(psp2)) 
+   if (File.Exists(target)) 
    {
     string titleerr = languageMsg("upload_exist").Replace("[file_name]", name);
     if (MessageBox.Show(titleerr, "File Already Exist!", MessageBoxButtons.YesNo) == DialogResult.No) 
@@ -465,13 +465,13 @@ namespace PSP
      return;
     }
     try {
-     File.Delete(psp2);
+     File.Delete(target);
      }
      catch {
      }
      System.Threading.Thread.Sleep(800);
       try {
-      File.Delete(psp2Thumb);
+      File.Delete(targetThumb);
      }
      catch {
      }
@@ -484,9 +484,9 @@ namespace PSP
      PSPVCLog("An error occured! File doesn't exist, nothing to upload!");
     }
     try {
-    File.Copy(path, psp2);
+    File.Copy(path, target);
      try {
-     File.Copy(pathThumb, psp2Thumb);
+     File.Copy(pathThumb, targetThumb);
      }
      catch {}
     }
@@ -551,8 +551,8 @@ namespace PSP
      int audio_bitrate = int.Parse(comboBox1.Text);
      int audio_offset = audio_bitrate * (video_duration/8);
      audio_offset /= 1024;
-     int _offset = int.Parse(filesizeBox.Text) + audio_offset;
-     double total_bitrate = ((_offset * 1024) * 1024) / video_duration * 8 / 1000; 
+     int total_size = int.Parse(filesizeBox.Text) + audio_offset;
+     double total_bitrate = ((total_size * 1024) * 1024) / video_duration * 8 / 1000; 
      total_bitrate = (Math.Floor(total_bitrate - (total_bitrate * 0.2)));
      while(total_bitrate % 16 != 0)
       total_bitrate--;
@@ -770,9 +770,9 @@ namespace PSP
      }
     }
     
-    void moveFwd(double slut)
+    void moveFwd(double offset)
     {
-     change_pos += slut;
+     change_pos += offset;
      markerBoxStart.Location = new System.Drawing.Point(64 + Convert.ToInt32(Math.Round(change_pos)), 629);
     }
     

@@ -62,9 +62,8 @@ namespace PSP
 		#region Aspect Helpers
 		void toolToggle()
 		{
-			FileInfo f2 = new FileInfo(destination + "\\tools\\ffmpeg\\ffmpeg.exe");
-			long f2SpSize = f2.Length;
-			if (f2SpSize < 10000000)
+			FileInfo ffmpegExe = new FileInfo(destination + "\\tools\\ffmpeg\\ffmpeg.exe");
+			if (ffmpegExe.Length < 10000000)
 			{
 				System.IO.File.Move(destination + "\\tools\\ffmpeg\\ffmpeg.exe", destination + "\\tools\\ffmpeg\\aac.dll");
 				Thread.Sleep(300);
@@ -87,13 +86,13 @@ namespace PSP
 		{
 			// IO
 			#region log file
-			string strFilePath = destination + "\\tools\\temp\\pspvc.log";
+			string logPath = destination + "\\tools\\temp\\pspvc.log";
 			string contents;
 			
 			try {
 				System.IO.FileStream log;
 				System.IO.StreamReader getData;
-				log = new System.IO.FileStream(strFilePath, System.IO.FileMode.Open,
+				log = new System.IO.FileStream(logPath, System.IO.FileMode.Open,
 				System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
 				getData = new System.IO.StreamReader(log);
 				log.Seek(-Math.Min(200, log.Length), System.IO.SeekOrigin.End);
@@ -229,10 +228,10 @@ namespace PSP
 							audio_error++;
 							extractAudioFromVideo();
 						} else {
-							FileInfo f = new FileInfo(destination+@"\tools\temp\tmp_audio.wav");
-							long s = f.Exists ? f.Length : 0;
+							FileInfo wav = new FileInfo(destination+@"\tools\temp\tmp_audio.wav");
+							long wavSize = wav.Exists ? wav.Length : 0;
 							
-							if (s < 1000 && error_attempt < 3)
+							if (wavSize < 1000 && error_attempt < 3)
 							{
 								error_attempt++;
 								PSPVCLog(System.DateTime.Now.ToString() + " - Audio extraction failed! (Attempt " + error_attempt.ToString() + ") (" + trackBox.Text + ")\r\n");
@@ -272,7 +271,7 @@ namespace PSP
 							audio_converted = true;
 							audio_error = 0;
 							BuildAVS();
-							megatest(false, 1);
+							encodingSettings(false, 1);
 							
 							displayFrames();
 						}
@@ -294,7 +293,7 @@ namespace PSP
 						nr_pass = 1;
 						current_pass = 2;
 						
-						megatest(false, 2);
+						encodingSettings(false, 2);
 						
 						Thread.Sleep(600);
 						try {
@@ -429,13 +428,13 @@ namespace PSP
 			if ((File.Exists(destination + @"\tools\temp\tmp_video.mp4")) && (File.Exists(destination + @"\tools\temp\tmp_audio.m4a")) && (audioOnly.Checked == false))
 			{
 				try {
-					FileInfo f_V = new FileInfo(destination + @"\tools\temp\tmp_video.mp4");
-					long s_V = f_V.Length;
+					FileInfo videoFile = new FileInfo(destination + @"\tools\temp\tmp_video.mp4");
+					long videoSize = videoFile.Length;
 					
-					FileInfo f_A = new FileInfo(destination + @"\tools\temp\tmp_audio.m4a");
-					long s_A = f_A.Length;
+					FileInfo audioFile = new FileInfo(destination + @"\tools\temp\tmp_audio.m4a");
+					long audioSize = audioFile.Length;
 					
-					if (s_V < 1000 || s_A <= 0)
+					if (videoSize < 1000 || audioSize <= 0)
 					{
 						audio_converted = false;
 						audio_extracted = false;
@@ -448,20 +447,20 @@ namespace PSP
 						MessageBox.Show(languageMsg("enc_error"));
 						
 						button2.Visible = false;
-						PSPVCLog("Error! tmp_audio.m4a = " + s_A + ", tmp_video.mp4 = " + s_V + "\r\n");
+						PSPVCLog("Error! tmp_audio.m4a = " + audioSize + ", tmp_video.mp4 = " + videoSize + "\r\n");
 						
-						System.IO.FileStream logZ;
-						System.IO.StreamReader getDataZ;
-						logZ = new System.IO.FileStream(destination + @"\tools\temp\pspvc.log", System.IO.FileMode.Open,
+						System.IO.FileStream log;
+						System.IO.StreamReader getData;
+						log = new System.IO.FileStream(destination + @"\tools\temp\pspvc.log", System.IO.FileMode.Open,
 						System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-						getDataZ = new System.IO.StreamReader(logZ);
-						string contentsZ;
-						contentsZ = getDataZ.ReadToEnd();
-						logZ.Close();
-						getDataZ.Close();
-						contentsZ = Regex.Replace(contentsZ, "^FF.*?tb\\([a-z]\\)", "", RegexOptions.Singleline).Trim();
+						getData = new System.IO.StreamReader(log);
+						string contents;
+						contents = getData.ReadToEnd();
+						log.Close();
+						getData.Close();
+						contents = Regex.Replace(contents, "^FF.*?tb\\([a-z]\\)", "", RegexOptions.Singleline).Trim();
 						
-						PSPVCLog("Message from FFmpeg:\r\n\t\t      --------------------\r\n\t\t      " + contentsZ + "\r\n");
+						PSPVCLog("Message from FFmpeg:\r\n\t\t      --------------------\r\n\t\t      " + contents + "\r\n");
 						
 						enableAll(true);
 						button2.Visible = false;
@@ -571,8 +570,8 @@ namespace PSP
 				{
 					PSPVCLog("File muxing failed!\r\n");
 				} else {
-					FileInfo f_tmp = new FileInfo(join);
-					if (f_tmp.Length > 0)
+					FileInfo muxed = new FileInfo(join);
+					if (muxed.Length > 0)
 					{
 						PSPVCLog("File muxed successfully!\r\n");
 					} else {
@@ -669,7 +668,7 @@ namespace PSP
 				
 				if (!closeMe && !shutdownBox.Checked)
 				{
-					if (debug.Length <= 2)
+					if (commandLine.Length <= 2)
 					{
 						if (deviceBox.SelectedIndex > 0)
 						{
@@ -864,13 +863,13 @@ namespace PSP
 		private void JoinVideo(string toolbox, string cmd)
 		{
 			string toolLoc = destination + @"\tools\" + toolbox;
-			ProcessStartInfo proc = new ProcessStartInfo("CMD", "/C " + cmd);
-			proc.UseShellExecute = false;
-			proc.WorkingDirectory = toolLoc;
-			proc.CreateNoWindow = true;
-			Process pr = Process.Start(proc);
-			pr.WaitForExit();
-			pr.Dispose();
+			ProcessStartInfo psi = new ProcessStartInfo("CMD", "/C " + cmd);
+			psi.UseShellExecute = false;
+			psi.WorkingDirectory = toolLoc;
+			psi.CreateNoWindow = true;
+			Process process = Process.Start(psi);
+			process.WaitForExit();
+			process.Dispose();
 		}
 		
 		private void playPreview()

@@ -26,10 +26,10 @@ namespace PSP
 			
 			job_selected = true;
 			
-			string temp = jobList[jobBox.SelectedIndex].ToString();
+			string job = jobList[jobBox.SelectedIndex].ToString();
 			string[] split;
 			char[] delimiter = new char[] {'|'};
-			split = temp.Split(delimiter);
+			split = job.Split(delimiter);
 			
 			// Load up job
 			textBox1.Text = split[0];
@@ -55,9 +55,9 @@ namespace PSP
 			}
 			
 			delayBar.Value = int.Parse(split[6]);
-			decimal dec1=Convert.ToDecimal(int.Parse(split[6]))+0.1m;
-			decimal dec2 = dec1/100; // 2 decimals
-			delayLabel.Text = dec2.ToString().Replace(",",".");
+			decimal delayValue=Convert.ToDecimal(int.Parse(split[6]))+0.1m;
+			decimal delaySeconds = delayValue/100; // 2 decimals
+			delayLabel.Text = delaySeconds.ToString().Replace(",",".");
 			
 			if(delayBar.Value==delayBar.Maximum)
 			{
@@ -116,26 +116,26 @@ namespace PSP
 			hueBar.Value = int.Parse(split[31]);
 			hueLabel.Text = split[31];
 			
-			decimal dec3 = System.Convert.ToDecimal(int.Parse(split[32]))+0.1m;
-			decimal dec4 = dec3/10;
-			saturationLabel.Text = dec4.ToString().Replace(",",".");
+			decimal saturationValue = System.Convert.ToDecimal(int.Parse(split[32]))+0.1m;
+			decimal saturation = saturationValue/10;
+			saturationLabel.Text = saturation.ToString().Replace(",",".");
 			saturationBar.Value = int.Parse(split[32]);
 			
 			brightBar.Value = int.Parse(split[33]);
 			brightnessLabel.Text = split[33];
 			
 			contrastBar.Value = int.Parse(split[34]);
-			decimal dec5 = System.Convert.ToDecimal(int.Parse(split[34]))+0.1m;
-			decimal dec6 = dec5/10;
-			contrastLabel.Text = dec6.ToString().Replace(",",".");
+			decimal contrastValue = System.Convert.ToDecimal(int.Parse(split[34]))+0.1m;
+			decimal contrast = contrastValue/10;
+			contrastLabel.Text = contrast.ToString().Replace(",",".");
 			
 			sharpBar.Value = int.Parse(split[35]);
 			
 			if (sharpBar.Value < 0)
 			{
-				decimal dec7 = System.Convert.ToDecimal(int.Parse(split[35]))+0.1m;
-				decimal dec8 = dec7/10;
-				sharpLabel.Text = dec8.ToString().Replace(",",".");
+				decimal sharpValue = System.Convert.ToDecimal(int.Parse(split[35]))+0.1m;
+				decimal sharpness = sharpValue/10;
+				sharpLabel.Text = sharpness.ToString().Replace(",",".");
 			}
 			else
 			{
@@ -775,9 +775,9 @@ namespace PSP
 				presetBox.Items.Clear();
 				updatePresets();
 				
-				String[] sr = System.IO.Directory.GetFiles(destination+"\\presets\\", "*.xml");
+				String[] presetFiles = System.IO.Directory.GetFiles(destination+"\\presets\\", "*.xml");
                                 int i = 0;
-				foreach (String file in sr)
+				foreach (String file in presetFiles)
 				{
 					if (System.IO.Path.GetFullPath(file).ToLower().Trim() == System.IO.Path.GetFullPath(filename).ToLower().Trim()) 
 					{

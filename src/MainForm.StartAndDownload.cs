@@ -145,7 +145,7 @@ namespace PSP
 			
 			numberOfPasses();
 			BuildAVS();
-			if (!audio_converted) { extractAudioFromVideo(); } else { megatest(false,1); }
+			if (!audio_converted) { extractAudioFromVideo(); } else { encodingSettings(false,1); }
 			
 			startConvert(false, "ffmpeg.exe " + ffmpeg_cmd + " 2> \"" + destination + "\\tools\\temp\\pspvc.log\"", destination + @"\tools\ffmpeg");
 			PSPVCLog("Conversion started...\r\n");
@@ -195,9 +195,9 @@ namespace PSP
 			{
 				try
 				{
-					FileStream datei = new FileStream(destination + "\\batch.pspvc", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-					StreamReader reader = new StreamReader(datei); string s = reader.ReadToEnd().TrimEnd('\r', '\n') + "\r\n";
-					reader.Close(); datei.Close();
+					FileStream batchFile = new FileStream(destination + "\\batch.pspvc", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+					StreamReader reader = new StreamReader(batchFile); string s = reader.ReadToEnd().TrimEnd('\r', '\n') + "\r\n";
+					reader.Close(); batchFile.Close();
 					
 					download_task = Regex.Split(s, "\\r\\n"); // split into new line
 					Array.Resize(ref download_task, download_task.Length - 1); // remove last empty line
@@ -303,9 +303,9 @@ namespace PSP
 			PSPVCStatus = 2; // Waiting for user
 			
 			// Check what speed the user have
-			decimal KB_in_MB = Convert.ToDecimal(1048576);
-			decimal getMB = Convert.ToDecimal(e.TotalBytesToReceive) / KB_in_MB;
-			decimal doneMB = Convert.ToDecimal(e.BytesReceived) / KB_in_MB;
+			decimal bytesInMB = 1048576;
+			decimal getMB = Convert.ToDecimal(e.TotalBytesToReceive) / bytesInMB;
+			decimal doneMB = Convert.ToDecimal(e.BytesReceived) / bytesInMB;
 			
 			string totalMB = (getMB.ToString("N2") + " MB").Replace(",",".");
 			string doneBytes = (doneMB.ToString("N2") + " MB").Replace(",",".");
@@ -532,12 +532,12 @@ namespace PSP
 				slangBox.Items.Add("» Subtitles Language");
 				alangBox.SelectedIndex = 0; slangBox.SelectedIndex = 0;
 				
-			XmlDocument doc6 = new XmlDocument();
-			doc6.Load(destination + "\\tools\\plugins\\languages.xml");
-			XmlNodeList list6 = doc6.GetElementsByTagName("lang");
+			XmlDocument languagesXml = new XmlDocument();
+			languagesXml.Load(destination + "\\tools\\plugins\\languages.xml");
+			XmlNodeList languageList = languagesXml.GetElementsByTagName("lang");
 			
-			for (int i = 0; i < list6.Count; i++)
-			{ alangBox.Items.Add(list6[i].InnerText.Trim()); slangBox.Items.Add(list6[i].InnerText.Trim()); } } catch{}
+			for (int i = 0; i < languageList.Count; i++)
+			{ alangBox.Items.Add(languageList[i].InnerText.Trim()); slangBox.Items.Add(languageList[i].InnerText.Trim()); } } catch{}
 			
 			aspectBox.Items.Add("Keep Aspect");
 			aspectBox.Items.Add("4:3 (Normal)");
@@ -603,17 +603,17 @@ namespace PSP
 			// List of servers to download from
 			serverBox.Items.Add("Default (PSPVC)");
 			try
-			{ XmlDocument doc3 = new XmlDocument();
-				doc3.Load(destination + "\\tools\\servers.xml");
-				XmlNodeList list3link = doc3.GetElementsByTagName("link"); // links
-				XmlNodeList list3title = doc3.GetElementsByTagName("title"); // titles
+			{ XmlDocument serversXml = new XmlDocument();
+				serversXml.Load(destination + "\\tools\\servers.xml");
+				XmlNodeList links = serversXml.GetElementsByTagName("link");
+				XmlNodeList titles = serversXml.GetElementsByTagName("title");
 				
-				for (int i = 0; i < list3title.Count; i++)
+				for (int i = 0; i < titles.Count; i++)
 				{
 					// read selected link
-					if (selectedServer - 1 == i) { selectedServerPath = list3link[i].InnerText.Trim(); }
+					if (selectedServer - 1 == i) { selectedServerPath = links[i].InnerText.Trim(); }
 					
-					serverBox.Items.Add(list3title[i].InnerText.Trim());
+					serverBox.Items.Add(titles[i].InnerText.Trim());
 				}
 			}
 			catch { selectedServer = 0; } // error reading?
@@ -629,11 +629,11 @@ namespace PSP
 			logoPath.Text = destination + @"\tools\plugins\watermark.png";
 			
 			// Check if current version is server
-			System.Diagnostics.Process[] workaround = System.Diagnostics.Process.GetProcessesByName("PSPVC (Server)");
+			System.Diagnostics.Process[] servers = System.Diagnostics.Process.GetProcessesByName("PSPVC (Server)");
 			query_path = destination + "\\tools\\server_request.txt";
 			
 			// Check if server is running
-			if (workaround.Length >= 1 && File.Exists(query_path))
+			if (servers.Length >= 1 && File.Exists(query_path))
 			{
 				serverActive = true;
 				
@@ -658,13 +658,13 @@ namespace PSP
 			string[] dir = Directory.GetFiles(destination + "\\presets");
 			int i = 0;
 			
-			foreach (string file2 in dir)
-			{ string file3 = Path.GetFileName(file2); //autoselect  preset
-				presetBox.Items.Add(file3.Substring(0,file3.Length-4));
-				if (file3 == "PSPVC - Default Configuration.xml")
+			foreach (string presetPath in dir)
+			{ string presetFile = Path.GetFileName(presetPath); //autoselect  preset
+				presetBox.Items.Add(presetFile.Substring(0,presetFile.Length-4));
+				if (presetFile == "PSPVC - Default Configuration.xml")
 				{ presetBox.SelectedIndex = i; }
 				
-				if (file3.ToLower() == "download.xml")
+				if (presetFile.ToLower() == "download.xml")
 				{ DownloadPresetIndex = i; }
 				
 				i = i + 1;
@@ -692,7 +692,7 @@ namespace PSP
 			// Update Active users count (server)
 			try { if (interNetConnection) { WebClient client1 = new WebClient(); client1.DownloadString("http://converter-host.example/update/activeusers.php?status=off"); } } catch {}
 			
-			if (debug.Length > 2) { return; } // Don't show donation link if we're editing stuffz
+			if (commandLine.Length > 2) { return; } // Don't show donation link if we're editing stuffz
 			else
 			{
 				if (timesUsed >= 5) { timesUsed = 0; //last session 

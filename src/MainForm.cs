@@ -61,7 +61,7 @@ namespace PSP
         public string avisynth_version = "";        
         public bool limited = true;
         private string remember_video_folder ="";
-        public string[] debug = Environment.GetCommandLineArgs();
+        public string[] commandLine = Environment.GetCommandLineArgs();
         public string repairedFile = "";
         public string keyint_min = "";
         public string previewVideoW = "";
@@ -187,15 +187,15 @@ namespace PSP
             Version vs = os.Version;
             //========== major version is 6 and minor is 1 ==========
             //========== windows 7 build is below 7600 ==============
-            Int32 majo = vs.Major;
-            Int32 mino = vs.Minor;
+            Int32 major = vs.Major;
+            Int32 minor = vs.Minor;
             try
             {
                 RegistryKey rk = Registry.LocalMachine;
                 rk = rk.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
                 object val = rk.GetValue("CurrentBuild");
                 int build = Int32.Parse(val.ToString());
-                if (majo == 6 && mino == 1 
+                if (major == 6 && minor == 1 
                     && build < 7600)
                 {
                     PSPVCLog("Your Windows 7 build ("+val.ToString()+") is old, please update to the most recent build if you're having problems!\r\n");
@@ -250,9 +250,9 @@ namespace PSP
             #endregion
             #region check_if_server_running
             //======================== Check if SERVER is running ===============
-            Process[] LocalByName = Process.GetProcessesByName(@"PSPVC (Server)");
+            Process[] servers = Process.GetProcessesByName(@"PSPVC (Server)");
             #endregion
-            if (LocalByName.Length <= 0)
+            if (servers.Length <= 0)
             {
             #region check_internet
             XmlNodeList versionList = null;

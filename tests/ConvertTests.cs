@@ -188,7 +188,7 @@ public class ConvertTests
 		Assert.InRange(double.Parse(Regex.Match(levels, @"silence_end: ([\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture), 0.45, 0.55);
 	}
 
-	// megatest's rate control, device and frame-rate rules, read from the command line it builds
+	// encodingSettings' rate control, device and frame-rate rules, read from the command line it builds
 	[Fact]
 	public void MegatestBuildsTheRateControlTheFormAsksFor()
 	{
@@ -198,7 +198,7 @@ public class ConvertTests
 			string Command(System.Action<MainForm> settings)
 			{
 				Host.Do(() => settings(form));
-				form.Call("megatest", false, 1);
+				form.Call("encodingSettings", false, 1);
 				return form.Get<string>("ffmpeg_cmd");
 			}
 			Assert.Contains(" -b 768k ", Command(f => { }));

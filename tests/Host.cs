@@ -94,7 +94,7 @@ static class Host
 		return Do(() =>
 		{
 			var form = new MainForm();
-			form.debug = new[] { "PSPVC.exe" }.Concat(args).ToArray();
+			form.commandLine = new[] { "PSPVC.exe" }.Concat(args).ToArray();
 			form.Show();
 			form.CLIargs();
 			return form;
