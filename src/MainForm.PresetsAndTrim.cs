@@ -237,7 +237,7 @@ namespace PSP
     }
     #endregion
 
-    #region FadeColorBox
+    #region Pad color
     void PadColBoxClick(object sender, System.EventArgs e)
     {
      if (colorDialog1.ShowDialog() == DialogResult.OK)

@@ -13,7 +13,7 @@ namespace PSP
 {
 	public partial class MainForm : Form
 	{
-		#region Codec Details
+		#region Pad and crop
 		void PadBoxCheckedChanged(object sender, EventArgs e)
 		{
 			checkWidth();
@@ -59,7 +59,7 @@ namespace PSP
 		}
 		#endregion;
 		
-		#region Aspect Helpers
+		#region ffmpeg / AAC encoder swap
 		void toolToggle()
 		{
 			FileInfo ffmpegExe = new FileInfo(destination + "\\tools\\ffmpeg\\ffmpeg.exe");
@@ -134,7 +134,7 @@ namespace PSP
 			} catch {currFPS = 0;}
 			#endregion;
 			
-			#region MathZonE
+			#region Time left
 			// Setup source fps
 			int fps = 29;
 			// get source video framerate
@@ -382,7 +382,7 @@ namespace PSP
 		}
 		#endregion;
 		
-		#region Timers: logTimer
+		#region Preview exit and conversion end
 		
 		private void exitPreview()
 		{
@@ -608,7 +608,7 @@ namespace PSP
 			} else StopAfterCurrentConversion = false;
 			#endregion;
 
-			#region Now wait for syncBox to start encoding...
+			#region Join, sound and done message (not for a server request)
 			Thread.Sleep(500);
 			if (!serverTimer.Enabled)
 			{
