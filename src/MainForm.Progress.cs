@@ -173,7 +173,6 @@ namespace PSP
 			int meter = 0;
 			// Seconds Caculator
 			int seconds = duration;
-			Regex secondsToEncodem = new Regex("(?<=time= )\\d+");
 			// Seconds to encode
 			int secondsToEncode = 0;
 			try {

@@ -22,7 +22,6 @@ namespace PSP
 				fontColorBox.Enabled = true;
 				outlineColorBox.Enabled = true;
 				subtitleDefault.Enabled = true;
-				subtitleDefault.Enabled = true;
 				customSubPos.Enabled = (subtitleDefault.Checked ? false : true);
 				subBox.Enabled = true;
 				vobsubBox.Enabled = true;
